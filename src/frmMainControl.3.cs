@@ -1,0 +1,482 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Windows.Forms;
+using Aspose.Email;
+using Aspose.Email.Mapi;
+using System.IO;
+using Chilkat;
+using NReco.PdfGenerator;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
+
+namespace QuadeRio
+{
+    public partial class frmMainControl : Form
+    {
+        /// <summary>
+        /// Exports the whole folder tree with ReadFolderStructure mode 2, then shows the summary
+        /// and opens the output folder.
+        /// </summary>
+        private void btnHtmlFolderCompletly_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                // Runs first so that the summary and Explorer only follow a finished export. An
+                // exception here goes to the outer catch, so no summary is shown and nothing is
+                // opened.
+                ReadFolderStructure(2, null, null, tbPath.Text, "", "");
+                string strID = "";
+                // The summary starts with the prefix plus TopExtensions[2] when blXml is set,
+                // otherwise TopExtensions[0]. TopExtensions[8] and the trimmed path are appended
+                // after it.
+                if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
+                strID += TopExtensions[8] + tbPath.Text.Trim();
+                string strFolder = tbPath.Text;
+
+                //close folder and file to avoid error(Being used by another process)
+                CloseOpenFiles();
+                DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                // The demo notice always comes after the summary and is a separate modal box.
+                if (blDemo)
+                {
+                    strID = Help_box9;
+                    DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                }
+                if (Directory.Exists(strFolder))
+                {
+                    // Explorer is started only for a folder that exists, so a missing output
+                    // folder opens no window.
+                    Process p = Process.Start("explorer.exe", strFolder);
+                }
+                // This has its own empty catch, so a failure to open the base folder never reaches
+                // the outer error box.
+                try
+                {
+                    Process p = Process.Start(GetBaseFolder(tbPath.Text.Trim()));
+                }
+                catch { }
+            }
+
+            catch (Exception ex)
+            {
+                // The outer catch shows only the message text. Nothing after the failing step
+                // runs.
+                DialogResult myDialogResult = MessageBox.Show(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Same flow as the whole-tree export, but with ReadFolderStructure mode 1.
+        /// </summary>
+        private void btnHtml_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                ReadFolderStructure(1, null, null, tbPath.Text, "", "");
+                string strID = "";
+                if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
+                strID += TopExtensions[8] + tbPath.Text.Trim();
+                string strFolder = tbPath.Text;
+
+                //close folder and file to avoid error(Being used by another process)
+                CloseOpenFiles();
+                TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                if (blDemo)
+                {
+                    strID = Help_box9;
+                    DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                }
+                if (Directory.Exists(strFolder))
+                {
+                    Process p = Process.Start("explorer.exe", strFolder);
+                }
+                try
+                {
+                    Process p = Process.Start(GetBaseFolder(tbPath.Text.Trim()));
+                }
+                catch { }
+            }
+
+            catch (Exception ex)
+            {
+                DialogResult myDialogResult = MessageBox.Show(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// CSV export uses mode 5 and follows the same summary, demo notice and open-folder steps.
+        /// </summary>
+        private void btnCsvFolderCompletly_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                ReadFolderStructure(5, null, null, tbPath.Text, "", "");
+                string strID = "";
+                if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
+                strID += TopExtensions[8] + tbPath.Text.Trim();
+                string strFolder = tbPath.Text;
+
+                //close folder and file to avoid error(Being used by another process)
+                CloseOpenFiles();
+                DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                if (blDemo)
+                {
+                    strID = Help_box9;
+                    DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                }
+                if (Directory.Exists(strFolder))
+                {
+                    Process p = Process.Start("explorer.exe", strFolder);
+                }
+                try
+                {
+                    Process p = Process.Start(GetBaseFolder(tbPath.Text.Trim()));
+                }
+                catch { }
+            }
+
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Text export uses mode 6. Opening Explorer and the base folder are packed into one line,
+        /// with the same guards as the other handlers.
+        /// </summary>
+        private void btnTxtFolderCompletly_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                ReadFolderStructure(6, null, null, tbPath.Text, "", "");
+                string strID = "";
+                if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
+                strID += TopExtensions[8] + tbPath.Text.Trim();
+                string strFolder = tbPath.Text;
+
+                //close folder and file to avoid error(Being used by another process)
+                CloseOpenFiles();
+                DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                if (blDemo)
+                {
+                    strID = Help_box9;
+                    DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                }
+                // Explorer only runs if the folder exists. A failure to open the base folder is
+                // swallowed.
+                if (Directory.Exists(strFolder)) Process.Start("explorer.exe", strFolder); try { Process p = Process.Start(GetBaseFolder(tbPath.Text.Trim())); }
+                catch { }
+            }
+
+            catch (Exception ex)
+            {
+                DialogResult myDialogResult = MessageBox.Show(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// DOC export needs Word through UseOffice. It exits before writing anything when Word is
+        /// reported unavailable.
+        /// </summary>
+        private void btnDocFolderCompletly_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                // If creating or licensing the UseOffice object fails, the error is swallowed. The
+                // calls that follow then depend on whatever app already holds.
+                try
+                {
+                    app = new SautinSoft.UseOffice();
+                    app.Serial = SerialText;
+                }
+                catch { }
+
+                int IsAvailable;
+                string strMessage;
+                // An exception from InitWord is swallowed and the export still runs. Only a return
+                // value of 4 stops it.
+                try
+                {
+                    IsAvailable = app.InitWord();
+                    //Check out availability of Microsoft Word.
+                    if (IsAvailable == 4)
+                    {
+                        strMessage = WordNotAvailableMessage;
+                        DialogResult myDialogResult = TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
+                        // Returns before ReadFolderStructure, so no files, summary or Explorer
+                        // window follow.
+                        return;
+                    }
+                }
+                catch { };
+
+                // Mode 7 writes DOC files while Word stays open for the whole tree walk.
+                ReadFolderStructure(7, null, null, tbPath.Text, "", "");
+                // Word is closed only after the export returns normally. A failure while closing
+                // is ignored so that the summary still appears.
+                try
+                {
+                    app.CloseWord();
+                }
+                catch { }
+
+                string strID = "";
+                if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
+                strID += TopExtensions[8] + tbPath.Text.Trim();
+                string strFolder = tbPath.Text;
+
+                //close folder and file to avoid error(Being used by another process)
+                CloseOpenFiles();
+                TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                if (blDemo)
+                {
+                    strID = Help_box9;
+                    DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                }
+                if (Directory.Exists(strFolder))
+                {
+                    Process p = Process.Start("explorer.exe", strFolder);
+                }
+                try
+                {
+                    Process p = Process.Start(GetBaseFolder(tbPath.Text.Trim()));
+                }
+                catch { }
+            }
+
+            catch (Exception ex)
+            {
+                DialogResult myDialogResult = MessageBox.Show(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// DOCX export uses mode 8 and has the same Word check and cleanup as the DOC handler.
+        /// </summary>
+        private void btnDocxFolderCompletly_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                try
+                {
+                    app = new SautinSoft.UseOffice();
+                    app.Serial = SerialText;
+                }
+                catch { }
+
+                int IsAvailable;
+                string strMessage;
+                try
+                {
+                    IsAvailable = app.InitWord();
+                    //Check out availability of Microsoft Word.
+                    if (IsAvailable == 4)
+                    {
+                        strMessage = WordNotAvailableMessage;
+                        DialogResult myWordDialogResult = TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
+                        return;
+                    }
+                }
+                catch { };
+
+                ReadFolderStructure(8, null, null, tbPath.Text, "", "");
+                try
+                {
+                    app.CloseWord();
+                }
+                catch { }
+
+                string strID = "";
+                if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
+                strID += TopExtensions[8] + tbPath.Text.Trim();
+                string strFolder = tbPath.Text;
+
+                //close folder and file to avoid error(Being used by another process)
+                CloseOpenFiles();
+                DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                if (blDemo)
+                {
+                    strID = Help_box9;
+                    DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                }
+                if (Directory.Exists(strFolder))
+                {
+                    Process p = Process.Start("explorer.exe", strFolder);
+                }
+                try
+                {
+                    Process p = Process.Start(GetBaseFolder(tbPath.Text.Trim()));
+                }
+                catch { }
+            }
+
+            catch (Exception ex)
+            {
+                DialogResult myDialogResult = MessageBox.Show(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// XML export uses mode 4 and follows the same steps as the other plain exports.
+        /// </summary>
+        private void btnXmlFolderCompletly_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                ReadFolderStructure(4, null, null, tbPath.Text, "", "");
+                string strID = "";
+                if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
+                strID += TopExtensions[8] + tbPath.Text.Trim();
+                string strFolder = tbPath.Text;
+
+                //close folder and file to avoid error(Being used by another process)
+                CloseOpenFiles();
+                TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                if (blDemo)
+                {
+                    strID = Help_box9;
+                    DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                }
+                if (Directory.Exists(strFolder))
+                {
+                    Process p = Process.Start("explorer.exe", strFolder);
+                }
+                try
+                {
+                    Process p = Process.Start(GetBaseFolder(tbPath.Text.Trim()));
+                }
+                catch { }
+            }
+
+            catch (Exception ex)
+            {
+                DialogResult myDialogResult = MessageBox.Show(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Mode 9 writes into a staging folder named after the path plus "_FILES". That folder is
+        /// then packed into a .zip next to it and removed.
+        /// </summary>
+        private void btnTarFolderCompletly_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                ReadFolderStructure(9, null, null, tbPath.Text, "", "");
+                // Any failure in the archive step is swallowed, so the summary and Explorer still
+                // follow. In that case the staging folder may remain.
+                try
+                {
+                    // Both strings start out equal, so the same backslash index splits either one.
+                    // For example, "C:\Out\Mail" gives staging "C:\Out\Mail_FILES", parent
+                    // "C:\Out" and name "Mail_FILES".
+                    string tarFolder = tbPath.Text + "_FILES";
+                    string tarFolder_back = tbPath.Text + "_FILES";
+                    string tarFolder_name = string.Empty;
+                    // With no backslash, tarFolder_back keeps the full string and tarFolder_name
+                    // stays empty.
+                    int index = tarFolder.LastIndexOf('\\');
+                    if (index != -1)
+                    {
+                        tarFolder_back = tarFolder_back.Substring(0, index);
+                        tarFolder_name = tarFolder.Substring(index + 1);
+                    }
+                    // SetFilesCount(-1) before packing and SetFilesCount(-2) after a successful
+                    // write bracket the archive step.
+                    SetFilesCount(-1);
+
+                    Tar myTar = new Tar();
+
+                    // If unlocking fails, nothing is packed and the staging folder is left in
+                    // place.
+                    bool success = myTar.UnlockComponent("CHILKAT_UNLOCK_CODE_PLACEHOLDER");
+                    if (success)
+                    {
+                        //  Set the file format to zip
+                        myTar.WriteFormat = "zip";
+                        //  Add an entire directory tree.
+                        success = myTar.AddDirRoot(tarFolder);
+                        if (success)
+                        {
+                            // Everything from the last dot onward is cut off, including "_FILES".
+                            // For example, "Mail.v2_FILES" becomes "Mail", while "Mail_FILES"
+                            // stays unchanged.
+                            int index_dot = tarFolder_name.LastIndexOf('.');
+                            if (index_dot != -1) tarFolder_name = tarFolder_name.Remove(index_dot, tarFolder_name.Length - index_dot);
+                            INIT_FilesCount = 0;
+                            // For example, parent "C:\Out" and name "Mail_FILES" give
+                            // "C:\Out\Mail_FILES.zip".
+                            string tarFolderPath = tarFolder_back + "\\" + tarFolder_name + ".zip";
+                            success = myTar.WriteTarGz(tarFolderPath);
+                            // The staging folder is deleted recursively only after the archive was
+                            // written, so a failed write keeps the exported files.
+                            if (success)
+                            {
+                                SetFilesCount(-2);
+                                Directory.Delete(tarFolder, true);
+                            }
+                        }
+                    }
+                }
+                catch
+                { }
+                string strID = "";
+                if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
+                strID += TopExtensions[8] + tbPath.Text.Trim();
+                string strFolder = tbPath.Text;
+
+                //close folder and file to avoid error(Being used by another process)
+                CloseOpenFiles();
+                DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                if (blDemo)
+                {
+                    strID = Help_box9;
+                    DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                }
+                if (Directory.Exists(strFolder)) Process.Start("explorer.exe", strFolder); try { Process p = Process.Start(GetBaseFolder(tbPath.Text.Trim())); }
+                catch { }
+            }
+
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// RTF export uses mode 3, followed by the same summary, demo notice and open-folder steps.
+        /// </summary>
+        private void btnRtfFolderCompletly_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                ReadFolderStructure(3, null, null, tbPath.Text, "", "");
+                string strID = "";
+                if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
+                strID += TopExtensions[8] + tbPath.Text.Trim();
+                string strFolder = tbPath.Text;
+
+                //close folder and file to avoid error(Being used by another process)
+                CloseOpenFiles();
+                DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                if (blDemo)
+                {
+                    strID = Help_box9;
+                    DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                }
+                // Explorer only runs if the folder exists. A failure to open the base folder is
+                // swallowed.
+                if (Directory.Exists(strFolder)) Process.Start("explorer.exe", strFolder); try { Process p = Process.Start(GetBaseFolder(tbPath.Text.Trim())); }
+                catch { }
+            }
+
+            catch (Exception ex)
+            {
+                DialogResult myDialogResult = MessageBox.Show(ex.Message);
+            }
+        }
+
+    }
+}

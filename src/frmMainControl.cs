@@ -1,0 +1,420 @@
+using System.Collections; 
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using Microsoft.Win32;
+using System.Collections.Generic;
+using System.Resources;
+using Aspose.Email.Outlook.Pst;
+using Aspose.Email.Mail;
+using SautinSoft;
+using Aspose.Email.Exchange;
+
+namespace QuadeRio
+{
+    public partial class frmMainControl : Form
+    {
+        public string strMailUserName = string.Empty;
+        public string strMailPassword = string.Empty;
+        /// <summary>
+        /// This selects the message name layout in getOutLookMessageName, from 0 to 9.
+        /// </summary>
+        int chkRefreshValue = 0;
+        int chkAllCategory = 0;
+        string txtLogPath = String.Empty;
+        string selCategoryName = String.Empty;
+        PersonalStorage outputPst;
+        public ArrayList srcMboxFiles = new ArrayList();
+        public string GlobalFolderName = string.Empty;
+        string _emailType = String.Empty;
+        ArrayList userDBPath = new ArrayList();
+        int userdbcount = 1;
+        ArrayList userDBPath1 = new ArrayList();
+        bool chkRefresh;
+        Thread New_Thread;
+        public string strSourceDirectory;
+        int iVal = 0;
+        string strExportPath;
+        string strPSTFullPath;
+        string sourcePath;
+        UseOffice objUseOffice;
+
+        public List<string> ListSelectedPath;
+        public List<string> ListSelectedTags;
+        public bool blProfessionalEd = false;
+        public string strApplicationTitle;
+        public string strMessageBoxCaption;
+        string QuickbooksMessage;
+        public bool blDemo = false;
+
+        private System.ComponentModel.IContainer components = null;
+        private System.Windows.Forms.ProgressBar progressBar1;
+        private System.Windows.Forms.OpenFileDialog openFileDialog1;
+        private System.Windows.Forms.TextBox txtOutLoc;
+        private System.Windows.Forms.SaveFileDialog saveFileDialog1;
+        private System.Windows.Forms.RadioButton rdbZFF;
+        private System.Windows.Forms.TextBox txtFolderPath;
+        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Button btnBrowse;
+        private System.Windows.Forms.FolderBrowserDialog folderBrowserDialog1;
+        private System.Windows.Forms.Label lblStatus;
+        private System.Windows.Forms.ProgressBar progressBar2;
+        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.Label label4;
+        private System.Windows.Forms.DataGridView dgvFolders;
+        private System.Windows.Forms.GroupBox groupBox1;
+        private System.Windows.Forms.PictureBox btnNext;
+        private System.Windows.Forms.PictureBox btnBack;
+        private System.Windows.Forms.Button btnAuth;
+        private System.Windows.Forms.ComboBox lstSupported;
+        private System.Windows.Forms.ComboBox ddlCountry;
+        private System.Windows.Forms.Label lblCountry;
+        private System.Windows.Forms.Label lblDestinationPath;
+        private System.Windows.Forms.Button btnCancel;
+        private System.Windows.Forms.Label lblSupportedVersions;
+        private System.Windows.Forms.PictureBox pictureBox1;
+        private System.ComponentModel.BackgroundWorker backgroundWorker1;
+        private System.Windows.Forms.Label lblMailBox;
+        private System.Windows.Forms.TextBox txtEmailAddress;
+        private System.Windows.Forms.Label lblEmailAddress;
+        private System.Windows.Forms.TextBox txtPassword;
+        private System.Windows.Forms.Label lblMailBoxName;
+        private System.Windows.Forms.Label lblPassword;
+        private System.Windows.Forms.Button btnBrowseOut;
+
+        public frmMainControl()
+        {
+            InitializeComponent();
+
+            // The closing handler is attached after InitializeComponent so that the
+            // designer-created controls exist when it runs.
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(frmMainControl_FormClosing);
+        }
+        ExchangeMailboxInfo Mailbox;
+        ExchangeFolderInfo ExchFolder;
+        private IEWSClient _Client;
+        public IEWSClient Client
+        {
+            get { return _Client; }
+            set { _Client = value; }
+        }
+
+        private void SetFormName()
+        {
+            Graphics graph = this.CreateGraphics();
+            float ounce;
+            // The title is centred by padding it with leading spaces. With a width of 400 and a
+            // title 100 wide, Tar is 150; with a space 4 wide, about 37 spaces are added.
+            ounce = (this.Width / 2);
+            SizeF aa = graph.MeasureString(this.Text.Trim(), this.Font);
+            double Tar = ounce - (aa.Width / 2);
+
+            aa = graph.MeasureString(" ", this.Font);
+            double space = aa.Width;
+
+            string All = " ";
+
+            for (double i = 0; (i + space) < Tar; i = i + (double)space)
+            {
+                All = All + ' ';
+            }
+            this.Text = All + this.Text.Trim();
+        }
+        /// <summary>
+        /// Only the designer container is disposed here. The PST store is disposed where it is
+        /// created.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null)
+            {
+                components.Dispose();
+
+            }
+            base.Dispose(disposing);
+        }
+        private void btnLoad_Click(object sender, EventArgs e)
+        {
+            bool blLoad = loadWizard();
+            backupWizard();
+        }
+        private bool loadWizard()
+        {
+            // Outside demo mode Next starts disabled and the auth button is shown. In demo mode
+            // the auth button is hidden and Next is left as it was.
+            if (blDemo)
+            {
+                btnAuth.Visible = false;
+            }
+            else
+            {
+                btnAuth.Visible = true;
+                btnNext.Enabled = false;
+            }
+            chkRefreshValue = 0;
+            lstSupported.SelectedIndex = 0;
+            ddlCountry.SelectedIndex = 0;
+            chkAllCategory = 0;
+            lstSupported.Enabled = false;
+            _emailType = SelectMailType.ZohoMail;
+            lblDestinationPath.Visible = false;
+            lstSupported.Visible = false;
+            lblSupportedVersions.Visible = false;
+            txtOutLoc.Visible = false;
+            btnBrowseOut.Visible = false;
+            lblMailBox.Visible = true;
+            txtEmailAddress.Visible = true;
+            lblEmailAddress.Visible = true;
+            txtPassword.Visible = true;
+            txtEmailAddress.Enabled = true;
+            txtPassword.Enabled = true;
+            if (blProfessionalEd == false)
+            {
+                // Eight removals at the same index take out the items at positions 4 to 11 in
+                // turn, because each removal shifts the rest down. The list must hold at least
+                // twelve items here or RemoveAt throws.
+                ddlCountry.Items.RemoveAt(4);
+                ddlCountry.Items.RemoveAt(4);
+                ddlCountry.Items.RemoveAt(4);
+                ddlCountry.Items.RemoveAt(4);
+                ddlCountry.Items.RemoveAt(4);
+                ddlCountry.Items.RemoveAt(4);
+                ddlCountry.Items.RemoveAt(4);
+                ddlCountry.Items.RemoveAt(4);
+            }
+            string strTemp = strMailUserName;
+            lblMailBoxName.Text = strTemp;
+            return true;
+        }
+        private string getOutLookMessageName(Aspose.Email.Mail.MailMessage msg, int _intMessageNumber)
+        {
+            string strMailName = string.Empty;
+            string strMailFrom = string.Empty;
+            string strDay = String.Empty;
+            string strMonth = String.Empty;
+            string strYear = String.Empty;
+            string strMinute = String.Empty;
+            string strSecond = String.Empty;
+            string strHour = String.Empty;
+            string strShortDate = String.Empty;
+            try
+            {
+                // Each part is built in its own try block so that a missing subject, sender or
+                // date leaves that part empty instead of failing the whole name.
+                if (msg.Subject.ToString().Length > 0)
+                {
+                    strMailName = msg.Subject.ToString();
+                    // These characters are not allowed in Windows file names, and tab and newline
+                    // would split the name, so each becomes an underscore.
+                    strMailName = strMailName.Replace(':', '_');
+                    strMailName = strMailName.Replace('*', '_');
+                    strMailName = strMailName.Replace('?', '_');
+                    strMailName = strMailName.Replace('>', '_');
+                    strMailName = strMailName.Replace('<', '_');
+                    strMailName = strMailName.Replace('|', '_');
+                    strMailName = strMailName.Replace('"', '_');
+                    strMailName = strMailName.Replace('\\', '_');
+                    strMailName = strMailName.Replace('/', '_');
+                    strMailName = strMailName.Replace('\t', '_');
+                    strMailName = strMailName.Replace('\n', '_');
+                }
+
+            }
+            catch
+            {
+            }
+            try
+            {
+                if (msg.From.ToString().Length > 0)
+                {
+                    strMailFrom = msg.From.ToString();
+                    strMailFrom = strMailFrom.Replace(':', '_');
+                    strMailFrom = strMailFrom.Replace('*', '_');
+                    strMailFrom = strMailFrom.Replace('?', '_');
+                    strMailFrom = strMailFrom.Replace('>', '_');
+                    strMailFrom = strMailFrom.Replace('<', '_');
+                    strMailFrom = strMailFrom.Replace('|', '_');
+                    strMailFrom = strMailFrom.Replace('"', '_');
+                    strMailFrom = strMailFrom.Replace('\\', '_');
+                    strMailFrom = strMailFrom.Replace('/', '_');
+                    strMailFrom = strMailFrom.Replace('\t', '_');
+                    strMailFrom = strMailFrom.Replace('\n', '_');
+                }
+            }
+            catch
+            {
+            }
+            try
+            {
+                if (msg.Date.ToString().Length > 0)
+                {
+                        strDay = msg.Date.Day.ToString();
+                        strMonth = msg.Date.Month.ToString();
+                        strYear = msg.Date.Year.ToString();
+                        strHour = msg.Date.Hour.ToString();
+                        strMinute = msg.Date.Minute.ToString();
+                        strSecond = msg.Date.Second.ToString();
+                    }
+
+                
+            }
+            catch
+            {
+            }
+            // Layouts 0 to 9 are the only ones handled; any other value returns an empty name.
+            // Date parts are not zero-padded, so with layout 0, subject "Hi: there", day 5, month
+            // 3 gives "Hi_ there _5 _3 _" followed by the year.
+            if (chkRefreshValue == 0)
+            {
+                strShortDate += strMailName + " " + "_" +  strDay + " " + "_" + strMonth + " " + "_" + strYear;
+            }
+            else if (chkRefreshValue == 1)
+            {
+                strShortDate += strMailFrom + " " +  "_" + strMailName + " " + "_" + strYear + " " + "_" + strMonth + " " + "_" + strDay;
+            }
+            else if (chkRefreshValue == 2)
+            {
+                strShortDate += strMailFrom + " " + "_" + strMailName + " " + "_" +  strDay + " " + "_" + strMonth + " " + "_" + strYear;
+            }
+            else if (chkRefreshValue == 3)
+            {
+                strShortDate += strDay + " " + "_" + strMonth + " " + "_" + strYear + " " + "_" + strMailFrom + " " + "_" + strMailName;
+            }
+            else if (chkRefreshValue == 4)
+            {
+                // Day and hour are separated only by a space here, unlike the other parts.
+                strShortDate += strYear + " " + "_" + strMonth + " " + "_" + strDay + " " + strHour + " " + "_" + strMinute + " " + "_" + strSecond + " " + "_" + strMailFrom + " " + "_" + strMailName;
+            }
+            else if (chkRefreshValue == 5)
+            {
+                // Hour and minute are joined with no separator or padding, so hour 9, minute 5
+                // gives "95".
+                strShortDate += strYear + " " + "_" + strMonth + " " + "_" + strDay + " " + "_" + strHour + strMinute;
+            }
+            else if (chkRefreshValue == 6)
+            {
+                strShortDate += strMailFrom + " " + "_" + strYear + " " + "_" + strMonth + " " + "_" + strDay + " " + "_" + strHour + strMinute;
+            }
+            else if (chkRefreshValue == 7)
+            {
+                strShortDate += strMonth + " " + "_" + strDay + " " + "_" + strYear + " " + "_" + strMailName + " " + "_" + strMailFrom;
+            }
+            else if (chkRefreshValue == 8)
+            {
+                strShortDate += strYear + " " + "_" + strMonth + " " + "_" + strDay + " " + "_" + strMailFrom + " " + "_" + strMailName;
+            }
+            else if (chkRefreshValue == 9)
+                strShortDate = _intMessageNumber.ToString();
+
+            return strShortDate;
+        }
+        
+        private void CreateZFFFolder()
+        {
+            try
+            {
+                // The export goes under a subfolder named after the mailbox user inside the chosen
+                // location.
+                string strPath = txtOutLoc.Text.ToString() + "\\" + strMailUserName;
+                strExportPath = strPath;
+
+                ExchFolder = Client.CreateFolder(Mailbox.RootUri, strPath);
+
+                // The first argument here is 11, while the PST export passes 0 with the PST root
+                // folder.
+                ReadFolderStructure(11, null, null, "", "", "");
+
+                string SuccessMessage;
+                if (chkRefresh)
+                    SuccessMessage = "Your Mailbox has been successfully exported";
+                else
+                    SuccessMessage = "Your Mailbox has been successfully exported";
+
+                SuccessMessage = SuccessMessage + " into your export location. " + txtOutLoc.Text.Trim();
+
+                OnFinishedMessage();
+                DialogResult message = TopMostMessageBox.Show(SuccessMessage, strMessageBoxCaption);
+                // In demo mode a second message follows the success message.
+                if (blDemo)
+                {
+                    SuccessMessage = "Thanks for trying the demo version of the Zoho mail backup wizard. Please purchase a valid license key to export the complete mailbox. ";
+                    DialogResult message1 = TopMostMessageBox.Show(SuccessMessage, strMessageBoxCaption);
+                }
+            }
+            catch (System.Exception e)
+            {
+                DialogResult message;
+                message = MessageBox.Show(e.Message);
+                OnFinishedMessage();
+            }
+        }
+        
+        private void CreatePSTFileForMailbox(bool blTagSelected)
+        {
+            try
+            {
+                // Unicode format is used because the older ANSI PST format is limited to about 2
+                // GB, which a whole mailbox can exceed.
+                outputPst = PersonalStorage.Create(txtOutLoc.Text.Trim(), FileFormatVersion.Unicode);
+                outputPst.Store.ChangeDisplayName(saveFileDialog1.FileName);
+
+                ReadFolderStructure(0, null, outputPst.RootFolder, "", "", "");
+
+                // The store is disposed before the success message and before Explorer opens, so
+                // the file is closed when the user reaches it.
+                outputPst.Dispose();
+                string SuccessMessage;
+                if (chkRefresh)
+                    SuccessMessage = "Your Mailbox has been successfully exported";
+                else
+                    SuccessMessage = "Your Mailbox has been successfully exported";
+
+                SuccessMessage = SuccessMessage + " into your PST file. Location of the PST file is as follows:\n\t" + txtOutLoc.Text.Trim();
+
+                string DestinationFilesPath = string.Empty;
+                // This keeps the folder part with its trailing backslash, so "C:\Backup\mail.pst"
+                // gives "C:\Backup\". If there is no backslash, the path stays empty and Explorer
+                // is not opened.
+                int li = txtOutLoc.Text.LastIndexOf('\\');
+                if (li != -1)
+                {
+                    DestinationFilesPath = txtOutLoc.Text.Substring(0);
+                    DestinationFilesPath = DestinationFilesPath.Remove(li + 1);
+                }
+
+                OnFinishedMessage();
+                DialogResult message = TopMostMessageBox.Show(SuccessMessage, strMessageBoxCaption);
+                if (blDemo)
+                {
+                    SuccessMessage = "Thanks for trying the demo version of the Zoho mail backup wizard. Please purchase a valid license key to export the complete mailbox. ";
+                    TopMostMessageBox.Show(SuccessMessage, strMessageBoxCaption);
+                }
+                if (System.IO.Directory.Exists(DestinationFilesPath))
+                {
+
+                    Process prc = System.Diagnostics.Process.Start("explorer.exe", DestinationFilesPath);
+                }
+
+                // A failure to start this process is ignored so that it cannot turn a finished
+                // export into an error message.
+                try
+                {
+                    Process process = System.Diagnostics.Process.Start(getExtractionPath(txtOutLoc.Text.Trim()));
+                }
+                catch
+                {
+                }
+            }
+            catch (System.Exception e)
+            {
+                DialogResult message;
+                message = MessageBox.Show(e.Message);
+                OnFinishedMessage();
+            }
+        }
+    }    
+}
