@@ -3,6 +3,7 @@ namespace QuadeRio
     using Aspose.Email.Imap;
     using System;
     using System.ComponentModel;
+    using System.Configuration;
     using System.Diagnostics;
     using System.Drawing;
     using System.Threading;
@@ -228,11 +229,11 @@ namespace QuadeRio
                 if (this.strMailUserName.ToLower().Trim().Contains("@zoho.com"))
                 {
                     // 0x3e1 is 993, the standard IMAP-over-TLS port.
-                    this.client = new ImapClient("imap.zoho.com", 0x3e1, strMailUserName, this.strMailPassword);
+                    this.client = new ImapClient(ConfigurationManager.AppSettings["ImapServer"], 0x3e1, strMailUserName, this.strMailPassword);
                 }
                 else
                 {
-                    this.client = new ImapClient("imap.zoho.com", 0x3e1, strMailUserName + "@zoho.com", this.strMailPassword);
+                    this.client = new ImapClient(ConfigurationManager.AppSettings["ImapServer"], 0x3e1, strMailUserName + "@zoho.com", this.strMailPassword);
                     strMailUserName = strMailUserName + "@zoho.com";
                 }
                 // 0x2710 is 10000, so each connect and operation gets 10 seconds.
@@ -257,7 +258,7 @@ namespace QuadeRio
                 {
                     this.ConductingLabelVisibilityChange(0);
                     this.client.Dispose();
-                    this.client = new ImapClient("imap.zoho.com", 0x3e1, this.strMailUserName, this.strMailPassword);
+                    this.client = new ImapClient(ConfigurationManager.AppSettings["ImapServer"], 0x3e1, this.strMailUserName, this.strMailPassword);
                     this.client.Timeout = 0x2710;
                     this.client.ConnectionTimeout = 0x2710;
                     ImapFolderInfo folderInfo = this.client.GetFolderInfo("Inbox");

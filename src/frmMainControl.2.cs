@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Configuration;
 using System.IO;
 using System.Text;
 
@@ -43,7 +44,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
             {
                 // One connection serves every selected folder. If it cannot be made, a message box
                 // is shown and nothing is saved.
-                client = new ImapClient("imap.secureserver.net", 993, this.strMailUserName, this.strMailPassword);
+                client = new ImapClient(ConfigurationManager.AppSettings["ImapServer"], 993, this.strMailUserName, this.strMailPassword);
                 client.SecurityOptions = SecurityOptions.Auto;
             }
             catch
@@ -151,11 +152,11 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                             // Predefined folders are created only directly under
                                             // the root. If creating one throws, an ordinary folder
                                             // of the same name is added instead.
-                                            if (folderInfo_Write == this.outLook.RootFolder)
+                                            if (folderInfo_Write == this.outputPst.RootFolder)
                                             {
                                                 try
                                                 {
-                                                    folderInfo_Write = this.outLook.CreatePredefinedFolder(subPath, StandardIpmFolder.Appointments);
+                                                    folderInfo_Write = this.outputPst.CreatePredefinedFolder(subPath, StandardIpmFolder.Appointments);
                                                 }
                                                 catch
                                                 {
@@ -169,18 +170,18 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                         }
                                         else if (subPath.ToLower().EndsWith(StringTable.Get(2146)))
                                         {
-                                            if (folderInfo_Write == this.outLook.RootFolder)
+                                            if (folderInfo_Write == this.outputPst.RootFolder)
                                             {
                                                 try
                                                 {
-                                                    folderInfo_Write = this.outLook.CreatePredefinedFolder(subPath, StandardIpmFolder.Contacts);
+                                                    folderInfo_Write = this.outputPst.CreatePredefinedFolder(subPath, StandardIpmFolder.Contacts);
                                                 }
                                                 catch
                                                 {
                                                     // In the contacts case, a failed creation falls back
                                                     // to the existing predefined contacts folder rather
                                                     // than adding a new one.
-                                                    folderInfo_Write = this.outLook.GetPredefinedFolder(StandardIpmFolder.Contacts);
+                                                    folderInfo_Write = this.outputPst.GetPredefinedFolder(StandardIpmFolder.Contacts);
                                                 }
                                             }
                                             else
@@ -190,11 +191,11 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                         }
                                         else if (subPath.ToLower().EndsWith(StringTable.Get(2173)))
                                         {
-                                            if (folderInfo_Write == this.outLook.RootFolder)
+                                            if (folderInfo_Write == this.outputPst.RootFolder)
                                             {
                                                 try
                                                 {
-                                                    folderInfo_Write = this.outLook.CreatePredefinedFolder(subPath, StandardIpmFolder.DeletedItems);
+                                                    folderInfo_Write = this.outputPst.CreatePredefinedFolder(subPath, StandardIpmFolder.DeletedItems);
                                                 }
                                                 catch
                                                 {
@@ -208,11 +209,11 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                         }
                                         else if (subPath.ToLower().EndsWith(StringTable.Get(2216)) || subPath.ToLower().EndsWith(StringTable.Get(2955)))
                                         {
-                                            if (folderInfo_Write == this.outLook.RootFolder)
+                                            if (folderInfo_Write == this.outputPst.RootFolder)
                                             {
                                                 try
                                                 {
-                                                    folderInfo_Write = this.outLook.CreatePredefinedFolder(subPath, StandardIpmFolder.Notes);
+                                                    folderInfo_Write = this.outputPst.CreatePredefinedFolder(subPath, StandardIpmFolder.Notes);
                                                 }
                                                 catch
                                                 {
@@ -226,11 +227,11 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                         }
                                         else if (subPath.ToLower().EndsWith(StringTable.Get(2203)))
                                         {
-                                            if (folderInfo_Write == this.outLook.RootFolder)
+                                            if (folderInfo_Write == this.outputPst.RootFolder)
                                             {
                                                 try
                                                 {
-                                                    folderInfo_Write = this.outLook.CreatePredefinedFolder(subPath, StandardIpmFolder.Tasks);
+                                                    folderInfo_Write = this.outputPst.CreatePredefinedFolder(subPath, StandardIpmFolder.Tasks);
                                                 }
                                                 catch
                                                 {
@@ -290,11 +291,11 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                     }
                                     else if (path.ToLower().EndsWith(StringTable.Get(403)))
                                     {
-                                        if (folderInfo_Write == this.outLook.RootFolder)
+                                        if (folderInfo_Write == this.outputPst.RootFolder)
                                         {
                                             try
                                             {
-                                                folderInfo_Write = this.outLook.CreatePredefinedFolder(path, StandardIpmFolder.Appointments);
+                                                folderInfo_Write = this.outputPst.CreatePredefinedFolder(path, StandardIpmFolder.Appointments);
                                             }
                                             catch
                                             {
@@ -308,15 +309,15 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                     }
                                     else if (path.ToLower().EndsWith(StringTable.Get(2146)))
                                     {
-                                        if (folderInfo_Write == this.outLook.RootFolder)
+                                        if (folderInfo_Write == this.outputPst.RootFolder)
                                         {
                                             try
                                             {
-                                                folderInfo_Write = this.outLook.CreatePredefinedFolder(path, StandardIpmFolder.Contacts);
+                                                folderInfo_Write = this.outputPst.CreatePredefinedFolder(path, StandardIpmFolder.Contacts);
                                             }
                                             catch
                                             {
-                                                folderInfo_Write = this.outLook.GetPredefinedFolder(StandardIpmFolder.Contacts);
+                                                folderInfo_Write = this.outputPst.GetPredefinedFolder(StandardIpmFolder.Contacts);
                                             }
                                         }
                                         else
@@ -326,11 +327,11 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                     }
                                     else if (path.ToLower().EndsWith(StringTable.Get(2173)))
                                     {
-                                        if (folderInfo_Write == this.outLook.RootFolder)
+                                        if (folderInfo_Write == this.outputPst.RootFolder)
                                         {
                                             try
                                             {
-                                                folderInfo_Write = this.outLook.CreatePredefinedFolder(path, StandardIpmFolder.DeletedItems);
+                                                folderInfo_Write = this.outputPst.CreatePredefinedFolder(path, StandardIpmFolder.DeletedItems);
                                             }
                                             catch
                                             {
@@ -344,11 +345,11 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                     }
                                     else if (path.ToLower().EndsWith(StringTable.Get(2216)) || path.ToLower().EndsWith(StringTable.Get(2955)))
                                     {
-                                        if (folderInfo_Write == this.outLook.RootFolder)
+                                        if (folderInfo_Write == this.outputPst.RootFolder)
                                         {
                                             try
                                             {
-                                                folderInfo_Write = this.outLook.CreatePredefinedFolder(path, StandardIpmFolder.Notes);
+                                                folderInfo_Write = this.outputPst.CreatePredefinedFolder(path, StandardIpmFolder.Notes);
                                             }
                                             catch
                                             {
@@ -362,11 +363,11 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                     }
                                     else if (path.ToLower().EndsWith(StringTable.Get(2203)))
                                     {
-                                        if (folderInfo_Write == this.outLook.RootFolder)
+                                        if (folderInfo_Write == this.outputPst.RootFolder)
                                         {
                                             try
                                             {
-                                                folderInfo_Write = this.outLook.CreatePredefinedFolder(path, StandardIpmFolder.Tasks);
+                                                folderInfo_Write = this.outputPst.CreatePredefinedFolder(path, StandardIpmFolder.Tasks);
                                             }
                                             catch
                                             {
@@ -440,13 +441,13 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                 {
                                 }
                                 // Backslashes are replaced by the same StringTable 3206 text that
-                                // joins the name to ExchangeRootFolderURL, so nested folders keep
+                                // joins the name to strExportPath, so nested folders keep
                                 // their nesting under that root.
                                 strFolderName = strFolderName.Replace("\\", StringTable.Get(3206));
-                                string newPath = this.ExchangeRootFolderURL + StringTable.Get(3206) + strFolderName;
+                                string newPath = this.strExportPath + StringTable.Get(3206) + strFolderName;
                                 // If creation throws, exchangeFolder keeps the empty object made
                                 // at the top of this pass.
-                                exchangeFolder = Client.CreateFolder(this.ExchangeClient.RootUri, newPath);
+                                exchangeFolder = Client.CreateFolder(this.Mailbox.RootUri, newPath);
                             }
                             catch (Exception)
                             {
@@ -585,10 +586,10 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                         else if (iSavingType == 1)
                                         {
                                             // MSG output: one file per message, named by
-                                            // SanitizeFile_Name.
+                                            // getOutLookMessageName.
                                             string strFileName = string.Empty;
                                             string path = string.Empty;
-                                            strFileName = this.SanitizeFile_Name(MailObject, MailCount);
+                                            strFileName = this.getOutLookMessageName(MailObject, MailCount);
                                             path = folderPath + @"\" + strFileName + StringTable.Get(9929);
                                             // An existing file with the sanitized name is not
                                             // reused: the name gets "_" and MailCount added before
@@ -636,7 +637,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                             {
                                                 string strFileName = string.Empty;
                                                 string path = string.Empty;
-                                                strFileName = this.SanitizeFile_Name(MailObject, MailCount);
+                                                strFileName = this.getOutLookMessageName(MailObject, MailCount);
                                                 path = folderPath + @"\" + strFileName + StringTable.Get(9938);
                                                 if (File.Exists(path))
                                                 {
@@ -676,7 +677,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                     MailMessage MailToConvert = MailMessage.Load(str15);
                                                     string strFileName = string.Empty;
                                                     string path = string.Empty;
-                                                    strFileName = this.SanitizeFile_Name(MailObject, MailCount);
+                                                    strFileName = this.getOutLookMessageName(MailObject, MailCount);
                                                     path = folderPath + @"\" + strFileName + StringTable.Get(9956);
                                                     if (File.Exists(path))
                                                     {
@@ -852,7 +853,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                         {
                                             string strFileName = string.Empty;
                                             string path = string.Empty;
-                                            strFileName = this.SanitizeFile_Name(MailObject, MailCount);
+                                            strFileName = this.getOutLookMessageName(MailObject, MailCount);
                                             path = folderPath + @"\" + strFileName + StringTable.Get(10366);
                                             if (File.Exists(path))
                                             {
@@ -1027,7 +1028,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 File.WriteAllBytes(str20, Encoding.UTF8.GetBytes(strHTML));
                                                 string strFileName = string.Empty;
                                                 string str33 = string.Empty;
-                                                strFileName = this.SanitizeFile_Name(MailToConvert, MailCount);
+                                                strFileName = this.getOutLookMessageName(MailToConvert, MailCount);
                                                 // The final PDF name follows the same clash and
                                                 // probe rules as type 1.
                                                 str33 = folderPath + @"\" + strFileName + StringTable.Get(10378);
@@ -1369,7 +1370,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 File.WriteAllBytes(str24, Encoding.UTF8.GetBytes(strHTML));
                                                 string strFileName = string.Empty;
                                                 string path = string.Empty;
-                                                strFileName = this.SanitizeFile_Name(MailToConvert, MailCount);
+                                                strFileName = this.getOutLookMessageName(MailToConvert, MailCount);
                                                 // Same clash and probe rules as type 1.
                                                 path = folderPath + @"\" + strFileName + StringTable.Get(10430);
                                                 if (File.Exists(path))
@@ -1566,7 +1567,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 File.WriteAllBytes(str29, Encoding.UTF8.GetBytes(strHTML));
                                                 string strFileName = string.Empty;
                                                 string path = string.Empty;
-                                                strFileName = this.SanitizeFile_Name(MailToConvert, MailCount);
+                                                strFileName = this.getOutLookMessageName(MailToConvert, MailCount);
                                                 // Same clash and probe rules as type 1.
                                                 path = folderPath + @"\" + strFileName + StringTable.Get(10439);
                                                 if (File.Exists(path))
@@ -1595,7 +1596,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 }
                                                 // The wrapped HTML file is converted to DOC and then
                                                 // deleted.
-                                                Converter.ConvertFile(str29, path, UseOffice.eDirection.HTML_to_DOC);
+                                                objUseOffice.ConvertFile(str29, path, UseOffice.eDirection.HTML_to_DOC);
                                                 if (File.Exists(str29))
                                                 {
                                                     File.Delete(str29);
@@ -1758,7 +1759,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 File.WriteAllBytes(str30, Encoding.UTF8.GetBytes(strHTML));
                                                 string strFileName = string.Empty;
                                                 string path = string.Empty;
-                                                strFileName = this.SanitizeFile_Name(MailToConvert, MailCount);
+                                                strFileName = this.getOutLookMessageName(MailToConvert, MailCount);
                                                 // Same clash and probe rules as type 1.
                                                 path = folderPath + @"\" + strFileName + StringTable.Get(10448);
                                                 if (File.Exists(path))
@@ -1785,7 +1786,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 {
                                                     path = folderPath + @"\" + MailCount.ToString() + StringTable.Get(10439);
                                                 }
-                                                Converter.ConvertFile(str30, path, UseOffice.eDirection.HTML_to_TEXT);
+                                                objUseOffice.ConvertFile(str30, path, UseOffice.eDirection.HTML_to_TEXT);
                                                 if (File.Exists(str30))
                                                 {
                                                     File.Delete(str30);
@@ -1801,7 +1802,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                             // with the file time set afterwards.
                                             string strFileName = string.Empty;
                                             string path = string.Empty;
-                                            strFileName = this.SanitizeFile_Name(MailObject, MailCount);
+                                            strFileName = this.getOutLookMessageName(MailObject, MailCount);
                                             path = folderPath + @"\" + strFileName + StringTable.Get(10366);
                                             if (File.Exists(path))
                                             {
@@ -1888,9 +1889,9 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                 }
                                 try
                                 {
-                                    // Same fixed host, port 993, credentials and security setting
+                                    // Same host setting, port 993, credentials and security setting
                                     // as the first connection.
-                                    client = new ImapClient("imap.secureserver.net", 993, this.strMailUserName, this.strMailPassword);
+                                    client = new ImapClient(ConfigurationManager.AppSettings["ImapServer"], 993, this.strMailUserName, this.strMailPassword);
                                     client.SecurityOptions = SecurityOptions.Auto;
                                 }
                                 catch

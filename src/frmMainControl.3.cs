@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows.Forms;
 using Aspose.Email;
-using Aspose.Email.Mapi;
 using System.IO;
 using Chilkat;
 using NReco.PdfGenerator;
@@ -25,14 +24,14 @@ namespace QuadeRio
                 // Runs first so that the summary and Explorer only follow a finished export. An
                 // exception here goes to the outer catch, so no summary is shown and nothing is
                 // opened.
-                ReadFolderStructure(2, null, null, tbPath.Text, "", "");
+                ReadFolderStructure(2, null, null, txtOutLoc.Text, "", "");
                 string strID = "";
                 // The summary starts with the prefix plus TopExtensions[2] when blXml is set,
                 // otherwise TopExtensions[0]. TopExtensions[8] and the trimmed path are appended
                 // after it.
                 if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
-                strID += TopExtensions[8] + tbPath.Text.Trim();
-                string strFolder = tbPath.Text;
+                strID += TopExtensions[8] + txtOutLoc.Text.Trim();
+                string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
                 CloseOpenFiles();
@@ -53,7 +52,7 @@ namespace QuadeRio
                 // the outer error box.
                 try
                 {
-                    Process p = Process.Start(GetBaseFolder(tbPath.Text.Trim()));
+                    Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
                 }
                 catch { }
             }
@@ -73,11 +72,11 @@ namespace QuadeRio
         {
             try
             {
-                ReadFolderStructure(1, null, null, tbPath.Text, "", "");
+                ReadFolderStructure(1, null, null, txtOutLoc.Text, "", "");
                 string strID = "";
                 if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
-                strID += TopExtensions[8] + tbPath.Text.Trim();
-                string strFolder = tbPath.Text;
+                strID += TopExtensions[8] + txtOutLoc.Text.Trim();
+                string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
                 CloseOpenFiles();
@@ -93,7 +92,7 @@ namespace QuadeRio
                 }
                 try
                 {
-                    Process p = Process.Start(GetBaseFolder(tbPath.Text.Trim()));
+                    Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
                 }
                 catch { }
             }
@@ -111,11 +110,11 @@ namespace QuadeRio
         {
             try
             {
-                ReadFolderStructure(5, null, null, tbPath.Text, "", "");
+                ReadFolderStructure(5, null, null, txtOutLoc.Text, "", "");
                 string strID = "";
                 if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
-                strID += TopExtensions[8] + tbPath.Text.Trim();
-                string strFolder = tbPath.Text;
+                strID += TopExtensions[8] + txtOutLoc.Text.Trim();
+                string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
                 CloseOpenFiles();
@@ -131,7 +130,7 @@ namespace QuadeRio
                 }
                 try
                 {
-                    Process p = Process.Start(GetBaseFolder(tbPath.Text.Trim()));
+                    Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
                 }
                 catch { }
             }
@@ -150,11 +149,11 @@ namespace QuadeRio
         {
             try
             {
-                ReadFolderStructure(6, null, null, tbPath.Text, "", "");
+                ReadFolderStructure(6, null, null, txtOutLoc.Text, "", "");
                 string strID = "";
                 if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
-                strID += TopExtensions[8] + tbPath.Text.Trim();
-                string strFolder = tbPath.Text;
+                strID += TopExtensions[8] + txtOutLoc.Text.Trim();
+                string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
                 CloseOpenFiles();
@@ -166,7 +165,7 @@ namespace QuadeRio
                 }
                 // Explorer only runs if the folder exists. A failure to open the base folder is
                 // swallowed.
-                if (Directory.Exists(strFolder)) Process.Start("explorer.exe", strFolder); try { Process p = Process.Start(GetBaseFolder(tbPath.Text.Trim())); }
+                if (Directory.Exists(strFolder)) Process.Start("explorer.exe", strFolder); try { Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim())); }
                 catch { }
             }
 
@@ -185,11 +184,11 @@ namespace QuadeRio
             try
             {
                 // If creating or licensing the UseOffice object fails, the error is swallowed. The
-                // calls that follow then depend on whatever app already holds.
+                // calls that follow then depend on whatever objUseOffice already holds.
                 try
                 {
-                    app = new SautinSoft.UseOffice();
-                    app.Serial = SerialText;
+                    objUseOffice = new SautinSoft.UseOffice();
+                    objUseOffice.Serial = SerialText;
                 }
                 catch { }
 
@@ -199,7 +198,7 @@ namespace QuadeRio
                 // value of 4 stops it.
                 try
                 {
-                    IsAvailable = app.InitWord();
+                    IsAvailable = objUseOffice.InitWord();
                     //Check out availability of Microsoft Word.
                     if (IsAvailable == 4)
                     {
@@ -213,19 +212,19 @@ namespace QuadeRio
                 catch { };
 
                 // Mode 7 writes DOC files while Word stays open for the whole tree walk.
-                ReadFolderStructure(7, null, null, tbPath.Text, "", "");
+                ReadFolderStructure(7, null, null, txtOutLoc.Text, "", "");
                 // Word is closed only after the export returns normally. A failure while closing
                 // is ignored so that the summary still appears.
                 try
                 {
-                    app.CloseWord();
+                    objUseOffice.CloseWord();
                 }
                 catch { }
 
                 string strID = "";
                 if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
-                strID += TopExtensions[8] + tbPath.Text.Trim();
-                string strFolder = tbPath.Text;
+                strID += TopExtensions[8] + txtOutLoc.Text.Trim();
+                string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
                 CloseOpenFiles();
@@ -241,7 +240,7 @@ namespace QuadeRio
                 }
                 try
                 {
-                    Process p = Process.Start(GetBaseFolder(tbPath.Text.Trim()));
+                    Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
                 }
                 catch { }
             }
@@ -261,8 +260,8 @@ namespace QuadeRio
             {
                 try
                 {
-                    app = new SautinSoft.UseOffice();
-                    app.Serial = SerialText;
+                    objUseOffice = new SautinSoft.UseOffice();
+                    objUseOffice.Serial = SerialText;
                 }
                 catch { }
 
@@ -270,7 +269,7 @@ namespace QuadeRio
                 string strMessage;
                 try
                 {
-                    IsAvailable = app.InitWord();
+                    IsAvailable = objUseOffice.InitWord();
                     //Check out availability of Microsoft Word.
                     if (IsAvailable == 4)
                     {
@@ -281,17 +280,17 @@ namespace QuadeRio
                 }
                 catch { };
 
-                ReadFolderStructure(8, null, null, tbPath.Text, "", "");
+                ReadFolderStructure(8, null, null, txtOutLoc.Text, "", "");
                 try
                 {
-                    app.CloseWord();
+                    objUseOffice.CloseWord();
                 }
                 catch { }
 
                 string strID = "";
                 if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
-                strID += TopExtensions[8] + tbPath.Text.Trim();
-                string strFolder = tbPath.Text;
+                strID += TopExtensions[8] + txtOutLoc.Text.Trim();
+                string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
                 CloseOpenFiles();
@@ -307,7 +306,7 @@ namespace QuadeRio
                 }
                 try
                 {
-                    Process p = Process.Start(GetBaseFolder(tbPath.Text.Trim()));
+                    Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
                 }
                 catch { }
             }
@@ -325,11 +324,11 @@ namespace QuadeRio
         {
             try
             {
-                ReadFolderStructure(4, null, null, tbPath.Text, "", "");
+                ReadFolderStructure(4, null, null, txtOutLoc.Text, "", "");
                 string strID = "";
                 if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
-                strID += TopExtensions[8] + tbPath.Text.Trim();
-                string strFolder = tbPath.Text;
+                strID += TopExtensions[8] + txtOutLoc.Text.Trim();
+                string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
                 CloseOpenFiles();
@@ -345,7 +344,7 @@ namespace QuadeRio
                 }
                 try
                 {
-                    Process p = Process.Start(GetBaseFolder(tbPath.Text.Trim()));
+                    Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
                 }
                 catch { }
             }
@@ -364,7 +363,7 @@ namespace QuadeRio
         {
             try
             {
-                ReadFolderStructure(9, null, null, tbPath.Text, "", "");
+                ReadFolderStructure(9, null, null, txtOutLoc.Text + "_FILES", "", "");
                 // Any failure in the archive step is swallowed, so the summary and Explorer still
                 // follow. In that case the staging folder may remain.
                 try
@@ -372,8 +371,8 @@ namespace QuadeRio
                     // Both strings start out equal, so the same backslash index splits either one.
                     // For example, "C:\Out\Mail" gives staging "C:\Out\Mail_FILES", parent
                     // "C:\Out" and name "Mail_FILES".
-                    string tarFolder = tbPath.Text + "_FILES";
-                    string tarFolder_back = tbPath.Text + "_FILES";
+                    string tarFolder = txtOutLoc.Text + "_FILES";
+                    string tarFolder_back = txtOutLoc.Text + "_FILES";
                     string tarFolder_name = string.Empty;
                     // With no backslash, tarFolder_back keeps the full string and tarFolder_name
                     // stays empty.
@@ -424,8 +423,8 @@ namespace QuadeRio
                 { }
                 string strID = "";
                 if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
-                strID += TopExtensions[8] + tbPath.Text.Trim();
-                string strFolder = tbPath.Text;
+                strID += TopExtensions[8] + txtOutLoc.Text.Trim();
+                string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
                 CloseOpenFiles();
@@ -435,7 +434,7 @@ namespace QuadeRio
                     strID = Help_box9;
                     DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
                 }
-                if (Directory.Exists(strFolder)) Process.Start("explorer.exe", strFolder); try { Process p = Process.Start(GetBaseFolder(tbPath.Text.Trim())); }
+                if (Directory.Exists(strFolder)) Process.Start("explorer.exe", strFolder); try { Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim())); }
                 catch { }
             }
 
@@ -452,11 +451,11 @@ namespace QuadeRio
         {
             try
             {
-                ReadFolderStructure(3, null, null, tbPath.Text, "", "");
+                ReadFolderStructure(3, null, null, txtOutLoc.Text, "", "");
                 string strID = "";
                 if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
-                strID += TopExtensions[8] + tbPath.Text.Trim();
-                string strFolder = tbPath.Text;
+                strID += TopExtensions[8] + txtOutLoc.Text.Trim();
+                string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
                 CloseOpenFiles();
@@ -468,7 +467,7 @@ namespace QuadeRio
                 }
                 // Explorer only runs if the folder exists. A failure to open the base folder is
                 // swallowed.
-                if (Directory.Exists(strFolder)) Process.Start("explorer.exe", strFolder); try { Process p = Process.Start(GetBaseFolder(tbPath.Text.Trim())); }
+                if (Directory.Exists(strFolder)) Process.Start("explorer.exe", strFolder); try { Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim())); }
                 catch { }
             }
 

@@ -12,6 +12,9 @@ using Aspose.Email.Outlook.Pst;
 using Aspose.Email.Mail;
 using SautinSoft;
 using Aspose.Email.Exchange;
+using Aspose.Email.Imap;
+using Aspose.Email;
+using System.Configuration;
 
 namespace QuadeRio
 {
@@ -49,6 +52,20 @@ namespace QuadeRio
         public string strMessageBoxCaption;
         string QuickbooksMessage;
         public bool blDemo = false;
+        int iEmailFileFormat = 0;
+        bool Send2Stop;
+        int INIT_FilesCount = 0;
+        bool blXml = false;
+        string SerialText = string.Empty;
+        string strProgressText = string.Empty;
+        string PrefixMessageText = "Your Mailbox has been successfully exported";
+        string[] TopExtensions = new string[] { " into your export location", string.Empty, " as XML into your export location", string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, ". Location: " };
+        string Help_box9 = "Thanks for trying the demo version of the Zoho mail backup wizard. Please purchase a valid license key to export the complete mailbox. ";
+        string WordNotAvailableMessage = "Microsoft Word is not available on this computer.";
+        /// <summary>
+        /// The saving options of ddlCountry in this order; iEmailFileFormat is an index into it.
+        /// </summary>
+        readonly string[] strSavingOptions = new string[] { "Office 365 / Exchange mailbox", "PST", "MSG", "EML", "EML variant", "MBOX", "HTML", "PDF with attachments embedded", "MHTML", "PDF, attachments beside it", "DOC (Word)", "TXT (Word)", "ZIP of EML files" };
 
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.ProgressBar progressBar1;
@@ -139,6 +156,7 @@ namespace QuadeRio
         }
         private void btnLoad_Click(object sender, EventArgs e)
         {
+            SetFormName();
             bool blLoad = loadWizard();
             backupWizard();
         }
@@ -403,7 +421,7 @@ namespace QuadeRio
                 // export into an error message.
                 try
                 {
-                    Process process = System.Diagnostics.Process.Start(getExtractionPath(txtOutLoc.Text.Trim()));
+                    Process process = System.Diagnostics.Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
                 }
                 catch
                 {
@@ -415,6 +433,225 @@ namespace QuadeRio
                 message = MessageBox.Show(e.Message);
                 OnFinishedMessage();
             }
+        }
+
+        /// <summary>
+        /// Lists the account's IMAP folders in dgvFolders, each with a tick box, none ticked.
+        /// </summary>
+        private void backupWizard()
+        {
+            try
+            {
+                ImapClient client = new ImapClient(ConfigurationManager.AppSettings["ImapServer"], 993, this.strMailUserName, this.strMailPassword);
+                client.SecurityOptions = SecurityOptions.Auto;
+                foreach (ImapFolderInfo folderInfo in client.ListFolders())
+                {
+                    this.dgvFolders.Rows.Add(false, folderInfo.Name);
+                }
+                client.Dispose();
+            }
+            catch (System.Exception e)
+            {
+                MessageBox.Show(e.Message);
+            }
+        }
+
+        /// <summary>
+        /// Takes the ticked folders, their levels joined by backslashes, and starts the chosen saving
+        /// option's export on New_Thread.
+        /// </summary>
+        private void btnNext_Click(object sender, EventArgs e)
+        {
+            this.ListSelectedPath = new List<string>();
+            this.ListSelectedTags = new List<string>();
+            foreach (DataGridViewRow row in this.dgvFolders.Rows)
+            {
+                if (Convert.ToBoolean(row.Cells[0].Value))
+                {
+                    string strFolder = row.Cells[1].Value.ToString();
+                    this.ListSelectedPath.Add(strFolder.Replace('/', '\\') + StringTable.Get(2979));
+                    this.ListSelectedTags.Add(strFolder + StringTable.Get(2979));
+                }
+            }
+            this.iEmailFileFormat = Array.IndexOf(this.strSavingOptions, this.ddlCountry.SelectedItem);
+            ThreadStart[] exports = new ThreadStart[]
+            {
+                this.CreateZFFFolder,
+                () => this.CreatePSTFileForMailbox(true),
+                () => this.btnHtml_Click(sender, e),
+                () => this.btnHtmlFolderCompletly_Click(sender, e),
+                () => this.btnHtmlFolderCompletly_Click(sender, e),
+                () => this.btnXmlFolderCompletly_Click(sender, e),
+                () => this.btnRtfFolderCompletly_Click(sender, e),
+                () => this.btnCsvFolderCompletly_Click(sender, e),
+                () => this.btnRtfFolderCompletly_Click(sender, e),
+                () => this.btnTxtFolderCompletly_Click(sender, e),
+                () => this.btnDocFolderCompletly_Click(sender, e),
+                () => this.btnDocxFolderCompletly_Click(sender, e),
+                () => this.btnTarFolderCompletly_Click(sender, e)
+            };
+            ThreadStart export = exports[this.iEmailFileFormat];
+            this.Send2Stop = false;
+            this.btnNext.Enabled = false;
+            this.New_Thread = new Thread(() =>
+            {
+                export();
+                this.OnFinishedMessage();
+            });
+            this.New_Thread.IsBackground = true;
+            this.New_Thread.Start();
+        }
+
+        private void btnNext_Paint(object sender, PaintEventArgs e)
+        {
+            TextRenderer.DrawText(e.Graphics, "Next", this.Font, this.btnNext.ClientRectangle, Color.White, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+        }
+
+        /// <summary>
+        /// The Exchange option asks for the destination mailbox; the others for a destination path.
+        /// </summary>
+        private void ddlCountry_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            bool blExchange = this.strSavingOptions[0].Equals(this.ddlCountry.SelectedItem);
+            lblEmailAddress.Visible = blExchange;
+            txtEmailAddress.Visible = blExchange;
+            lblPassword.Visible = blExchange;
+            txtPassword.Visible = blExchange;
+            btnAuth.Visible = blExchange && !blDemo;
+            lblDestinationPath.Visible = !blExchange;
+            txtOutLoc.Visible = !blExchange;
+            btnBrowseOut.Visible = !blExchange;
+            btnNext.Enabled = !blExchange || blDemo || this.Client != null;
+        }
+
+        private void btnBrowseOut_Click(object sender, EventArgs e)
+        {
+            if (this.strSavingOptions[1].Equals(this.ddlCountry.SelectedItem))
+            {
+                if (saveFileDialog1.ShowDialog() == DialogResult.OK)
+                {
+                    txtOutLoc.Text = saveFileDialog1.FileName;
+                }
+            }
+            else if (folderBrowserDialog1.ShowDialog() == DialogResult.OK)
+            {
+                txtOutLoc.Text = folderBrowserDialog1.SelectedPath;
+            }
+        }
+
+        /// <summary>
+        /// Signs in to the destination Exchange mailbox.
+        /// </summary>
+        private void btnAuth_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                this.Client = EWSClient.GetEWSClient(txtEmailAddress.Text.Trim(), txtPassword.Text);
+                this.Mailbox = this.Client.GetMailboxInfo();
+                btnNext.Enabled = true;
+            }
+            catch (System.Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+        }
+
+        private void btnCancel_Click(object sender, EventArgs e)
+        {
+            this.Send2Stop = true;
+        }
+
+        private void frmMainControl_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            this.Send2Stop = true;
+        }
+
+        /// <summary>
+        /// The folder being exported, shown in the status with the count of its messages done.
+        /// </summary>
+        public string ProgressText
+        {
+            get
+            {
+                return this.strProgressText;
+            }
+            set
+            {
+                this.strProgressText = value;
+                this.Send1Count(0);
+            }
+        }
+
+        public void Send1Count(int iCount)
+        {
+            this.SetStatus(this.strProgressText + " : " + iCount.ToString());
+        }
+
+        /// <summary>
+        /// -1 while the archive is packed, -2 once it is written.
+        /// </summary>
+        public void SetFilesCount(int iCount)
+        {
+            this.SetStatus(iCount == -1 ? "Packing the archive..." : "The archive is written.");
+        }
+
+        private void SetStatus(string strText)
+        {
+            try
+            {
+                if (lblStatus.InvokeRequired)
+                {
+                    this.Invoke(new Action<string>(this.SetStatus), strText);
+                }
+                else
+                {
+                    lblStatus.Text = strText;
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// Puts the wizard back for another export once one has ended.
+        /// </summary>
+        public void OnFinishedMessage()
+        {
+            try
+            {
+                if (btnNext.InvokeRequired)
+                {
+                    this.Invoke(new MethodInvoker(this.OnFinishedMessage));
+                }
+                else
+                {
+                    btnNext.Enabled = true;
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// Lets the collector close the file handles that an export leaves open, such as a PDF
+        /// reader's, so that the user can open the files.
+        /// </summary>
+        private void CloseOpenFiles()
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+        }
+
+        /// <summary>
+        /// The folder that holds the path: "C:\Out\Mail" gives "C:\Out"; a path without a backslash
+        /// stays as it is.
+        /// </summary>
+        private string GetBaseFolder(string strPath)
+        {
+            int index = strPath.LastIndexOf('\\');
+            return index == -1 ? strPath : strPath.Substring(0, index);
         }
     }    
 }
