@@ -47,6 +47,9 @@ namespace QuadeRio
         public PasswordCaption()
         {
             this.InitializeComponent();
+            // Mono's InvokeRequired is false for a control that has no handle yet, so the hidden label's
+            // handle is made here on the UI thread, before the sign-in thread tests it.
+            IntPtr conductingHandle = this.lbl_Conducting.Handle;
         }
 
         /// <summary>

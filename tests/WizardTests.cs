@@ -1,0 +1,22 @@
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace QuadeRio.Tests
+{
+    public class WizardTests
+    {
+        [Fact]
+        public void WizardOpensWithTheAddressTheFoldersAndTheStandardOptions()
+        {
+            using (frmMainControl wizard = Ui.Wizard(true, false))
+            {
+                Assert.Equal(Ui.User, Ui.Get<Label>(wizard, "lblMailBoxName").Text);
+                string[] folders = Ui.Get<DataGridView>(wizard, "dgvFolders").Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[1].Value).ToArray();
+                Assert.Subset(folders.ToHashSet(), new[] { "INBOX", "Work", "Work/Projects", "Archive" }.ToHashSet());
+                string[] options = Ui.Get<ComboBox>(wizard, "ddlCountry").Items.Cast<string>().ToArray();
+                Assert.Equal(new[] { "Office 365 / Exchange mailbox", "PST", "MSG", "EML", "ZIP of EML files" }, options);
+            }
+        }
+    }
+}
