@@ -67,6 +67,7 @@ namespace Aspose.Email.Imap
         private readonly string password;
         private MailKit.Net.Imap.ImapClient client;
         private IMailFolder folder;
+        private IList<UniqueId> folderUids;
 
         public ImapClient(string host, int port, string username, string password)
         {
@@ -152,6 +153,7 @@ namespace Aspose.Email.Imap
         {
             this.folder = this.GetFolder(name);
             this.folder.Open(FolderAccess.ReadOnly);
+            this.folderUids = this.folder.Search(SearchQuery.All);
         }
 
         public ImapPageInfo ListMessagesByPage(int pageSize)
@@ -161,7 +163,7 @@ namespace Aspose.Email.Imap
 
         public ImapPageInfo ListMessagesByPage(PageSettings page)
         {
-            IList<UniqueId> uids = this.folder.Search(SearchQuery.All);
+            IList<UniqueId> uids = this.folderUids;
             ImapMessageInfoCollection items = new ImapMessageInfoCollection();
             items.AddRange(uids.Skip(page.Offset).Take(page.PageSize).Select(u => new ImapMessageInfo { UniqueId = u }));
             int next = page.Offset + page.PageSize;
