@@ -1911,22 +1911,27 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                     PageList = client.ListMessagesByPage(intj);
                                     while (true)
                                     {
-                                        if (PageList.NextPage == null)
-                                        {
-                                            break;
-                                        }
                                         // blImapError is cleared, and the one-message page taken
-                                        // as the new collection, only when the skip count reaches
-                                        // MailCount. If the pages run out first, the flag stays
-                                        // set.
+                                        // as the new collection, when the skip count reaches
+                                        // MailCount, the last page included. If the pages run out
+                                        // first, the flag stays set.
                                         if (intFolderCount >= MailCount)
                                         {
                                             blImapError = false;
                                             MailCollection = PageList.Items;
                                             break;
                                         }
+                                        if (PageList.NextPage == null)
+                                        {
+                                            break;
+                                        }
                                         intFolderCount++;
                                         PageList = client.ListMessagesByPage(PageList.NextPage);
+                                    }
+                                    // No message follows the failed one, so the folder is done.
+                                    if (blImapError)
+                                    {
+                                        break;
                                     }
                                     // continue skips the normal page advance below, so the next
                                     // pass enumerates whatever MailCollection now holds. MailCount

@@ -68,6 +68,18 @@ namespace QuadeRio.Tests
                 Assert.Equal(new[] { "[10457]" }, Ui.TakeBoxes());
                 Assert.Equal(new[] { "Second _9 _3 _2026[10366]", "Third _9 _3 _2026[10366]" }, Files(destination + "/Resume"));
             }
+            // Failures on the last two messages: the export resumes at the last one, then ends the folder.
+            destination = Ui.NewFolder();
+            foreach (string name in new[] { "Second _9 _3 _2026[10366]", "2[10366]", "Third _9 _3 _2026[10366]", "3[10366]" })
+            {
+                Directory.CreateDirectory(destination + "/Resume/" + name);
+            }
+            using (frmMainControl wizard = Ui.Wizard(true, true))
+            {
+                Read(wizard, 2, new[] { "Resume[2979]" }, new[] { "Resume[2979]" }, destination);
+                Assert.Equal(new[] { "[10457]", "[10457]" }, Ui.TakeBoxes());
+                Assert.Equal(new[] { "First _9 _3 _2026[10366]" }, Files(destination + "/Resume"));
+            }
         }
 
         [Fact]
