@@ -190,11 +190,11 @@ namespace QuadeRio
             txtPassword.Visible = true;
             txtEmailAddress.Enabled = true;
             txtPassword.Enabled = true;
-            if (blProfessionalEd == false)
+            // Only the full list is cut, so a second load leaves the standard list as it is.
+            if (blProfessionalEd == false && ddlCountry.Items.Count == this.strSavingOptions.Length)
             {
                 // Eight removals at the same index take out the items at positions 4 to 11 in
-                // turn, because each removal shifts the rest down. The list must hold at least
-                // twelve items here or RemoveAt throws.
+                // turn, because each removal shifts the rest down.
                 ddlCountry.Items.RemoveAt(4);
                 ddlCountry.Items.RemoveAt(4);
                 ddlCountry.Items.RemoveAt(4);
