@@ -357,7 +357,7 @@ namespace QuadeRio
 
         /// <summary>
         /// Mode 9 writes into a staging folder named after the path plus "_FILES". That folder is
-        /// then packed into a .zip next to it and removed.
+        /// then packed into a .tar.gz next to it and removed.
         /// </summary>
         private void btnTarFolderCompletly_Click(object sender, EventArgs e)
         {
@@ -393,8 +393,8 @@ namespace QuadeRio
                     bool success = myTar.UnlockComponent("CHILKAT_UNLOCK_CODE_PLACEHOLDER");
                     if (success)
                     {
-                        //  Set the file format to zip
-                        myTar.WriteFormat = "zip";
+                        //  Set the tar format; WriteTarGz compresses the archive with gzip.
+                        myTar.WriteFormat = "gnu";
                         //  Add an entire directory tree.
                         success = myTar.AddDirRoot(tarFolder);
                         if (success)
@@ -406,8 +406,8 @@ namespace QuadeRio
                             if (index_dot != -1) tarFolder_name = tarFolder_name.Remove(index_dot, tarFolder_name.Length - index_dot);
                             INIT_FilesCount = 0;
                             // For example, parent "C:\Out" and name "Mail_FILES" give
-                            // "C:\Out\Mail_FILES.zip".
-                            string tarFolderPath = tarFolder_back + "\\" + tarFolder_name + ".zip";
+                            // "C:\Out\Mail_FILES.tar.gz".
+                            string tarFolderPath = tarFolder_back + "\\" + tarFolder_name + ".tar.gz";
                             success = myTar.WriteTarGz(tarFolderPath);
                             // The staging folder is deleted recursively only after the archive was
                             // written, so a failed write keeps the exported files.

@@ -65,7 +65,7 @@ namespace QuadeRio
         /// <summary>
         /// The saving options of ddlCountry in this order; iEmailFileFormat is an index into it.
         /// </summary>
-        readonly string[] strSavingOptions = new string[] { "Office 365 / Exchange mailbox", "PST", "MSG", "EML", "EML variant", "MBOX", "HTML", "PDF with attachments embedded", "MHTML", "PDF, attachments beside it", "DOC (Word)", "TXT (Word)", "ZIP of EML files" };
+        readonly string[] strSavingOptions = new string[] { "Office 365 / Exchange mailbox", "PST", "MSG", "EML", "EML variant", "MBOX", "HTML", "PDF with attachments embedded", "MHTML", "PDF, attachments beside it", "DOC (Word)", "TXT (Word)", "TAR.GZ of EML files" };
 
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.ProgressBar progressBar1;

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -133,21 +134,20 @@ namespace QuadeRio.Tests
         }
 
         [Fact]
-        public void ZipOptionOfTheStandardEditionPacksOnlyWhenUnlocked()
+        public void TarGzOptionOfTheStandardEditionPacksOnlyWhenUnlocked()
         {
             // The archive goes beside the folder after the last backslash, as on Windows.
             string locked = Export(12, false, Ui.NewFolder() + "\\Mail");
             Assert.True(File.Exists(locked + "_FILES\\Work\\" + Name + "[10366]"));
-            Assert.False(File.Exists(locked + "_FILES.zip"));
+            Assert.False(File.Exists(locked + "_FILES.tar.gz"));
             Tar.Unlocked = true;
             try
             {
                 string unlocked = Export(12, false, Ui.NewFolder() + "\\Mail");
                 Assert.False(Directory.Exists(unlocked + "_FILES"));
-                using (ZipArchive archive = ZipFile.OpenRead(unlocked + "_FILES.zip"))
-                {
-                    Assert.Contains(archive.Entries, e => e.FullName.EndsWith(Name + "[10366]"));
-                }
+                // What the archive's name says it is: tar lists it as a gzip tar.
+                ProcessStartInfo list = new ProcessStartInfo("tar", "-tzf \"" + unlocked.Replace('\\', '/') + "_FILES.tar.gz\"") { RedirectStandardOutput = true, UseShellExecute = false };
+                Assert.Contains("Mail_FILES/Work/" + Name + "[10366]\n", Process.Start(list).StandardOutput.ReadToEnd());
             }
             finally
             {
