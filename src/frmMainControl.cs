@@ -429,6 +429,11 @@ namespace QuadeRio
             }
             catch (System.Exception e)
             {
+                // A failed export closes the store too, so the file is not left locked.
+                if (outputPst != null)
+                {
+                    outputPst.Dispose();
+                }
                 DialogResult message;
                 message = MessageBox.Show(e.Message);
                 OnFinishedMessage();

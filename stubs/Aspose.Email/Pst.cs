@@ -94,6 +94,7 @@ namespace Aspose.Email.Outlook.Pst
     {
         private readonly ZipArchive archive;
         private readonly Dictionary<StandardIpmFolder, FolderInfo> predefined = new Dictionary<StandardIpmFolder, FolderInfo>();
+        private bool disposed;
 
         private PersonalStorage(string path)
         {
@@ -132,8 +133,16 @@ namespace Aspose.Email.Outlook.Pst
             return folder;
         }
 
+        /// <summary>
+        /// Closes the file; a second call does nothing.
+        /// </summary>
         public void Dispose()
         {
+            if (this.disposed)
+            {
+                return;
+            }
+            this.disposed = true;
             if (this.Store.DisplayName != null)
             {
                 using (StreamWriter writer = new StreamWriter(this.archive.CreateEntry(".displayname").Open()))
