@@ -1251,7 +1251,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                         // MailCount and "_" in front of the name: with
                                                         // MailCount 12, an existing "report.pdf" leads to
                                                         // "12_report.pdf". The list shows the name actually
-                                                        // saved.
+                                                        // saved. An attachment without a name is not saved.
                                                         string attachmentDirPath = folderPath + StringTable.Get(10407);
                                                         if (!Directory.Exists(attachmentDirPath))
                                                         {
@@ -1265,9 +1265,9 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                             name = str27;
                                                             attachmentFileInfo = attachmentDirPath + @"\" + name;
                                                         }
-                                                        item.Save(attachmentFileInfo);
                                                         if (name.Length > 0)
                                                         {
+                                                            item.Save(attachmentFileInfo);
                                                             strAttachments = strAttachments + name;
                                                             strAttachments = strAttachments + "; ";
                                                         }
@@ -1463,9 +1463,9 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                             name = str33;
                                                             attachmentFileInfo = attachmentDirPath + @"\" + name;
                                                         }
-                                                        item.Save(attachmentFileInfo);
                                                         if (name.Length > 0)
                                                         {
+                                                            item.Save(attachmentFileInfo);
                                                             strAttachments = strAttachments + name;
                                                             strAttachments = strAttachments + "; ";
                                                         }
@@ -1657,9 +1657,9 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                             name = str34;
                                                             attachmentFileInfo = attachmentDirPath + @"\" + name;
                                                         }
-                                                        item.Save(attachmentFileInfo);
                                                         if (name.Length > 0)
                                                         {
+                                                            item.Save(attachmentFileInfo);
                                                             strAttachments = strAttachments + name;
                                                             strAttachments = strAttachments + "; ";
                                                         }
@@ -1784,7 +1784,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 }
                                                 else
                                                 {
-                                                    path = folderPath + @"\" + MailCount.ToString() + StringTable.Get(10439);
+                                                    path = folderPath + @"\" + MailCount.ToString() + StringTable.Get(10448);
                                                 }
                                                 objUseOffice.ConvertFile(str30, path, UseOffice.eDirection.HTML_to_TEXT);
                                                 if (File.Exists(str30))
@@ -1962,6 +1962,11 @@ public partial class frmMainControl : System.Windows.Forms.Form
                     }
                     catch
                     {
+                        // A folder that fails before its last page closes its mailbox file too.
+                        if (MboxFile != null)
+                        {
+                            MboxFile.Dispose();
+                        }
                     }
                 }
             }
