@@ -194,8 +194,7 @@ namespace QuadeRio
 
                 int IsAvailable;
                 string strMessage;
-                // An exception from InitWord is swallowed and the export still runs. Only a return
-                // value of 4 stops it.
+                // A return value of 4 or an exception from InitWord stops the export.
                 try
                 {
                     IsAvailable = objUseOffice.InitWord();
@@ -209,7 +208,11 @@ namespace QuadeRio
                         return;
                     }
                 }
-                catch { };
+                catch
+                {
+                    TopMostMessageBox.Show(WordNotAvailableMessage, strMessageBoxCaption);
+                    return;
+                };
 
                 // Mode 7 writes DOC files while Word stays open for the whole tree walk.
                 ReadFolderStructure(7, null, null, txtOutLoc.Text, "", "");
@@ -278,7 +281,11 @@ namespace QuadeRio
                         return;
                     }
                 }
-                catch { };
+                catch
+                {
+                    TopMostMessageBox.Show(WordNotAvailableMessage, strMessageBoxCaption);
+                    return;
+                };
 
                 ReadFolderStructure(8, null, null, txtOutLoc.Text, "", "");
                 try
