@@ -132,6 +132,7 @@ namespace QuadeRio
 
             aa = graph.MeasureString(" ", this.Font);
             double space = aa.Width;
+            graph.Dispose();
 
             string All = " ";
 
