@@ -271,8 +271,15 @@ namespace QuadeRio
                 }
                 catch
                 {
-                    // The failure message appears first, then the inputs are unlocked for another
-                    // attempt.
+                    // The retry's connection is released, then the failure message appears and
+                    // the inputs are unlocked for another attempt.
+                    try
+                    {
+                        this.client.Dispose();
+                    }
+                    catch
+                    {
+                    }
                     this.ConductingLabelVisibilityChange(-1);
                     MessageBox.Show(new MyReSource().getResourcesString(0x19e), this.strMessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     this.DelegateForLblVisibilityChange();
