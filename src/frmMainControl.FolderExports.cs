@@ -17,7 +17,7 @@ namespace QuadeRio
         /// Exports the whole folder tree with ReadFolderStructure mode 2, then shows the summary
         /// and opens the output folder.
         /// </summary>
-        private void btnHtmlFolderCompletly_Click(object sender, EventArgs e)
+        private void btnEmlFolderCompletly_Click(object sender, EventArgs e)
         {
             try
             {
@@ -68,7 +68,7 @@ namespace QuadeRio
         /// <summary>
         /// Same flow as the whole-tree export, but with ReadFolderStructure mode 1.
         /// </summary>
-        private void btnHtml_Click(object sender, EventArgs e)
+        private void btnMsgFolderCompletly_Click(object sender, EventArgs e)
         {
             try
             {
@@ -104,9 +104,10 @@ namespace QuadeRio
         }
 
         /// <summary>
-        /// CSV export uses mode 5 and follows the same summary, demo notice and open-folder steps.
+        /// PDF export with embedded attachments uses mode 5 and follows the same summary, demo notice
+        /// and open-folder steps.
         /// </summary>
-        private void btnCsvFolderCompletly_Click(object sender, EventArgs e)
+        private void btnPdfEmbeddedFolderCompletly_Click(object sender, EventArgs e)
         {
             try
             {
@@ -142,10 +143,10 @@ namespace QuadeRio
         }
 
         /// <summary>
-        /// Text export uses mode 6. Opening Explorer and the base folder are packed into one line,
-        /// with the same guards as the other handlers.
+        /// PDF export, attachments beside it, uses mode 6. Opening Explorer and the base folder are
+        /// packed into one line, with the same guards as the other handlers.
         /// </summary>
-        private void btnTxtFolderCompletly_Click(object sender, EventArgs e)
+        private void btnPdfFolderCompletly_Click(object sender, EventArgs e)
         {
             try
             {
@@ -255,9 +256,9 @@ namespace QuadeRio
         }
 
         /// <summary>
-        /// DOCX export uses mode 8 and has the same Word check and cleanup as the DOC handler.
+        /// TXT export uses mode 8 and has the same Word check and cleanup as the DOC handler.
         /// </summary>
-        private void btnDocxFolderCompletly_Click(object sender, EventArgs e)
+        private void btnTxtFolderCompletly_Click(object sender, EventArgs e)
         {
             try
             {
@@ -325,9 +326,9 @@ namespace QuadeRio
         }
 
         /// <summary>
-        /// XML export uses mode 4 and follows the same steps as the other plain exports.
+        /// MBOX export uses mode 4 and follows the same steps as the other plain exports.
         /// </summary>
-        private void btnXmlFolderCompletly_Click(object sender, EventArgs e)
+        private void btnMboxFolderCompletly_Click(object sender, EventArgs e)
         {
             try
             {
@@ -452,9 +453,10 @@ namespace QuadeRio
         }
 
         /// <summary>
-        /// RTF export uses mode 3, followed by the same summary, demo notice and open-folder steps.
+        /// HTML or MHTML export uses mode 3, followed by the same summary, demo notice and open-folder
+        /// steps.
         /// </summary>
-        private void btnRtfFolderCompletly_Click(object sender, EventArgs e)
+        private void btnHtmlFolderCompletly_Click(object sender, EventArgs e)
         {
             try
             {

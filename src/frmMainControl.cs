@@ -484,16 +484,16 @@ namespace QuadeRio
             {
                 this.CreateZFFFolder,
                 () => this.CreatePSTFileForMailbox(true),
-                () => this.btnHtml_Click(sender, e),
+                () => this.btnMsgFolderCompletly_Click(sender, e),
+                () => this.btnEmlFolderCompletly_Click(sender, e),
+                () => this.btnEmlFolderCompletly_Click(sender, e),
+                () => this.btnMboxFolderCompletly_Click(sender, e),
                 () => this.btnHtmlFolderCompletly_Click(sender, e),
+                () => this.btnPdfEmbeddedFolderCompletly_Click(sender, e),
                 () => this.btnHtmlFolderCompletly_Click(sender, e),
-                () => this.btnXmlFolderCompletly_Click(sender, e),
-                () => this.btnRtfFolderCompletly_Click(sender, e),
-                () => this.btnCsvFolderCompletly_Click(sender, e),
-                () => this.btnRtfFolderCompletly_Click(sender, e),
-                () => this.btnTxtFolderCompletly_Click(sender, e),
+                () => this.btnPdfFolderCompletly_Click(sender, e),
                 () => this.btnDocFolderCompletly_Click(sender, e),
-                () => this.btnDocxFolderCompletly_Click(sender, e),
+                () => this.btnTxtFolderCompletly_Click(sender, e),
                 () => this.btnTarFolderCompletly_Click(sender, e)
             };
             ThreadStart export = exports[this.iEmailFileFormat];
