@@ -63,7 +63,7 @@ namespace QuadeRio
         string Help_box9 = "Thanks for trying the demo version of the Zoho mail backup wizard. Please purchase a valid license key to export the complete mailbox. ";
         string WordNotAvailableMessage = "Microsoft Word is not available on this computer.";
         /// <summary>
-        /// The saving options of ddlCountry in this order; iEmailFileFormat is an index into it.
+        /// The saving options of ddlSavingOption in this order; iEmailFileFormat is an index into it.
         /// </summary>
         readonly string[] strSavingOptions = new string[] { "Office 365 / Exchange mailbox", "PST", "MSG", "EML", "EML variant", "MBOX", "HTML", "PDF with attachments embedded", "MHTML", "PDF, attachments beside it", "DOC (Word)", "TXT (Word)", "TAR.GZ of EML files" };
 
@@ -88,8 +88,8 @@ namespace QuadeRio
         private System.Windows.Forms.PictureBox btnBack;
         private System.Windows.Forms.Button btnAuth;
         private System.Windows.Forms.ComboBox lstSupported;
-        private System.Windows.Forms.ComboBox ddlCountry;
-        private System.Windows.Forms.Label lblCountry;
+        private System.Windows.Forms.ComboBox ddlSavingOption;
+        private System.Windows.Forms.Label lblSavingOption;
         private System.Windows.Forms.Label lblDestinationPath;
         private System.Windows.Forms.Button btnCancel;
         private System.Windows.Forms.Label lblSupportedVersions;
@@ -176,7 +176,7 @@ namespace QuadeRio
             }
             chkRefreshValue = 0;
             lstSupported.SelectedIndex = 0;
-            ddlCountry.SelectedIndex = 0;
+            ddlSavingOption.SelectedIndex = 0;
             chkAllCategory = 0;
             lstSupported.Enabled = false;
             _emailType = SelectMailType.ZohoMail;
@@ -192,18 +192,18 @@ namespace QuadeRio
             txtEmailAddress.Enabled = true;
             txtPassword.Enabled = true;
             // Only the full list is cut, so a second load leaves the standard list as it is.
-            if (blProfessionalEd == false && ddlCountry.Items.Count == this.strSavingOptions.Length)
+            if (blProfessionalEd == false && ddlSavingOption.Items.Count == this.strSavingOptions.Length)
             {
                 // Eight removals at the same index take out the items at positions 4 to 11 in
                 // turn, because each removal shifts the rest down.
-                ddlCountry.Items.RemoveAt(4);
-                ddlCountry.Items.RemoveAt(4);
-                ddlCountry.Items.RemoveAt(4);
-                ddlCountry.Items.RemoveAt(4);
-                ddlCountry.Items.RemoveAt(4);
-                ddlCountry.Items.RemoveAt(4);
-                ddlCountry.Items.RemoveAt(4);
-                ddlCountry.Items.RemoveAt(4);
+                ddlSavingOption.Items.RemoveAt(4);
+                ddlSavingOption.Items.RemoveAt(4);
+                ddlSavingOption.Items.RemoveAt(4);
+                ddlSavingOption.Items.RemoveAt(4);
+                ddlSavingOption.Items.RemoveAt(4);
+                ddlSavingOption.Items.RemoveAt(4);
+                ddlSavingOption.Items.RemoveAt(4);
+                ddlSavingOption.Items.RemoveAt(4);
             }
             string strTemp = strMailUserName;
             lblMailBoxName.Text = strTemp;
@@ -479,7 +479,7 @@ namespace QuadeRio
                     this.ListSelectedTags.Add(strFolder + StringTable.Get(2979));
                 }
             }
-            this.iEmailFileFormat = Array.IndexOf(this.strSavingOptions, this.ddlCountry.SelectedItem);
+            this.iEmailFileFormat = Array.IndexOf(this.strSavingOptions, this.ddlSavingOption.SelectedItem);
             ThreadStart[] exports = new ThreadStart[]
             {
                 this.CreateZFFFolder,
@@ -516,9 +516,9 @@ namespace QuadeRio
         /// <summary>
         /// The Exchange option asks for the destination mailbox; the others for a destination path.
         /// </summary>
-        private void ddlCountry_SelectedIndexChanged(object sender, EventArgs e)
+        private void ddlSavingOption_SelectedIndexChanged(object sender, EventArgs e)
         {
-            bool blExchange = this.strSavingOptions[0].Equals(this.ddlCountry.SelectedItem);
+            bool blExchange = this.strSavingOptions[0].Equals(this.ddlSavingOption.SelectedItem);
             lblEmailAddress.Visible = blExchange;
             txtEmailAddress.Visible = blExchange;
             lblPassword.Visible = blExchange;
@@ -532,7 +532,7 @@ namespace QuadeRio
 
         private void btnBrowseOut_Click(object sender, EventArgs e)
         {
-            if (this.strSavingOptions[1].Equals(this.ddlCountry.SelectedItem))
+            if (this.strSavingOptions[1].Equals(this.ddlSavingOption.SelectedItem))
             {
                 if (saveFileDialog1.ShowDialog() == DialogResult.OK)
                 {

@@ -133,7 +133,7 @@ namespace QuadeRio.Tests
             {
                 row.Cells[0].Value = folders.Contains((string)row.Cells[1].Value);
             }
-            Get<ComboBox>(wizard, "ddlCountry").SelectedItem = Get<string[]>(wizard, "strSavingOptions")[option];
+            Get<ComboBox>(wizard, "ddlSavingOption").SelectedItem = Get<string[]>(wizard, "strSavingOptions")[option];
             Get<TextBox>(wizard, "txtOutLoc").Text = destination;
             TakeBoxes();
             Call(wizard, "btnNext_Click", null, EventArgs.Empty);
