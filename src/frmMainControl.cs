@@ -25,7 +25,7 @@ namespace QuadeRio
         /// <summary>
         /// This selects the message name layout in getOutLookMessageName, from 0 to 9.
         /// </summary>
-        int chkRefreshValue = 0;
+        int iMessageNameLayout = 0;
         int chkAllCategory = 0;
         string txtLogPath = String.Empty;
         string selCategoryName = String.Empty;
@@ -174,7 +174,7 @@ namespace QuadeRio
                 btnAuth.Visible = true;
                 btnNext.Enabled = false;
             }
-            chkRefreshValue = 0;
+            iMessageNameLayout = 0;
             lstSupported.SelectedIndex = 0;
             ddlSavingOption.SelectedIndex = 0;
             chkAllCategory = 0;
@@ -219,7 +219,7 @@ namespace QuadeRio
             string strMinute = String.Empty;
             string strSecond = String.Empty;
             string strHour = String.Empty;
-            string strShortDate = String.Empty;
+            string strMessageName = String.Empty;
             try
             {
                 // Each part is built in its own try block so that a missing subject, sender or
@@ -287,49 +287,49 @@ namespace QuadeRio
             // Layouts 0 to 9 are the only ones handled; any other value returns an empty name.
             // Date parts are not zero-padded, so with layout 0, subject "Hi: there", day 5, month
             // 3 gives "Hi_ there _5 _3 _" followed by the year.
-            if (chkRefreshValue == 0)
+            if (iMessageNameLayout == 0)
             {
-                strShortDate += strMailName + " " + "_" +  strDay + " " + "_" + strMonth + " " + "_" + strYear;
+                strMessageName += strMailName + " " + "_" +  strDay + " " + "_" + strMonth + " " + "_" + strYear;
             }
-            else if (chkRefreshValue == 1)
+            else if (iMessageNameLayout == 1)
             {
-                strShortDate += strMailFrom + " " +  "_" + strMailName + " " + "_" + strYear + " " + "_" + strMonth + " " + "_" + strDay;
+                strMessageName += strMailFrom + " " +  "_" + strMailName + " " + "_" + strYear + " " + "_" + strMonth + " " + "_" + strDay;
             }
-            else if (chkRefreshValue == 2)
+            else if (iMessageNameLayout == 2)
             {
-                strShortDate += strMailFrom + " " + "_" + strMailName + " " + "_" +  strDay + " " + "_" + strMonth + " " + "_" + strYear;
+                strMessageName += strMailFrom + " " + "_" + strMailName + " " + "_" +  strDay + " " + "_" + strMonth + " " + "_" + strYear;
             }
-            else if (chkRefreshValue == 3)
+            else if (iMessageNameLayout == 3)
             {
-                strShortDate += strDay + " " + "_" + strMonth + " " + "_" + strYear + " " + "_" + strMailFrom + " " + "_" + strMailName;
+                strMessageName += strDay + " " + "_" + strMonth + " " + "_" + strYear + " " + "_" + strMailFrom + " " + "_" + strMailName;
             }
-            else if (chkRefreshValue == 4)
+            else if (iMessageNameLayout == 4)
             {
                 // Day and hour are separated only by a space here, unlike the other parts.
-                strShortDate += strYear + " " + "_" + strMonth + " " + "_" + strDay + " " + strHour + " " + "_" + strMinute + " " + "_" + strSecond + " " + "_" + strMailFrom + " " + "_" + strMailName;
+                strMessageName += strYear + " " + "_" + strMonth + " " + "_" + strDay + " " + strHour + " " + "_" + strMinute + " " + "_" + strSecond + " " + "_" + strMailFrom + " " + "_" + strMailName;
             }
-            else if (chkRefreshValue == 5)
+            else if (iMessageNameLayout == 5)
             {
                 // Hour and minute are joined with no separator or padding, so hour 9, minute 5
                 // gives "95".
-                strShortDate += strYear + " " + "_" + strMonth + " " + "_" + strDay + " " + "_" + strHour + strMinute;
+                strMessageName += strYear + " " + "_" + strMonth + " " + "_" + strDay + " " + "_" + strHour + strMinute;
             }
-            else if (chkRefreshValue == 6)
+            else if (iMessageNameLayout == 6)
             {
-                strShortDate += strMailFrom + " " + "_" + strYear + " " + "_" + strMonth + " " + "_" + strDay + " " + "_" + strHour + strMinute;
+                strMessageName += strMailFrom + " " + "_" + strYear + " " + "_" + strMonth + " " + "_" + strDay + " " + "_" + strHour + strMinute;
             }
-            else if (chkRefreshValue == 7)
+            else if (iMessageNameLayout == 7)
             {
-                strShortDate += strMonth + " " + "_" + strDay + " " + "_" + strYear + " " + "_" + strMailName + " " + "_" + strMailFrom;
+                strMessageName += strMonth + " " + "_" + strDay + " " + "_" + strYear + " " + "_" + strMailName + " " + "_" + strMailFrom;
             }
-            else if (chkRefreshValue == 8)
+            else if (iMessageNameLayout == 8)
             {
-                strShortDate += strYear + " " + "_" + strMonth + " " + "_" + strDay + " " + "_" + strMailFrom + " " + "_" + strMailName;
+                strMessageName += strYear + " " + "_" + strMonth + " " + "_" + strDay + " " + "_" + strMailFrom + " " + "_" + strMailName;
             }
-            else if (chkRefreshValue == 9)
-                strShortDate = _intMessageNumber.ToString();
+            else if (iMessageNameLayout == 9)
+                strMessageName = _intMessageNumber.ToString();
 
-            return strShortDate;
+            return strMessageName;
         }
         
         private void CreateZFFFolder()

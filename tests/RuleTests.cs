@@ -102,7 +102,7 @@ namespace QuadeRio.Tests
             {
                 Func<int, string> name = layout =>
                 {
-                    Ui.Set(wizard, "chkRefreshValue", layout);
+                    Ui.Set(wizard, "iMessageNameLayout", layout);
                     return (string)Ui.Call(wizard, "getOutLookMessageName", message, 7);
                 };
                 Assert.Equal("Hi_ _there_ _9 _3 _2026", name(0));
