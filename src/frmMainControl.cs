@@ -123,24 +123,24 @@ namespace QuadeRio
         private void SetFormName()
         {
             Graphics graph = this.CreateGraphics();
-            float ounce;
+            float halfWidth;
             // The title is centred by padding it with leading spaces. With a width of 400 and a
-            // title 100 wide, Tar is 150; with a space 4 wide, about 37 spaces are added.
-            ounce = (this.Width / 2);
-            SizeF aa = graph.MeasureString(this.Text.Trim(), this.Font);
-            double Tar = ounce - (aa.Width / 2);
+            // title 100 wide, padWidth is 150; with a space 4 wide, about 37 spaces are added.
+            halfWidth = (this.Width / 2);
+            SizeF size = graph.MeasureString(this.Text.Trim(), this.Font);
+            double padWidth = halfWidth - (size.Width / 2);
 
-            aa = graph.MeasureString(" ", this.Font);
-            double space = aa.Width;
+            size = graph.MeasureString(" ", this.Font);
+            double space = size.Width;
             graph.Dispose();
 
-            string All = " ";
+            string padding = " ";
 
-            for (double i = 0; (i + space) < Tar; i = i + (double)space)
+            for (double i = 0; (i + space) < padWidth; i = i + space)
             {
-                All = All + ' ';
+                padding = padding + ' ';
             }
-            this.Text = All + this.Text.Trim();
+            this.Text = padding + this.Text.Trim();
         }
         /// <summary>
         /// Only the designer container is disposed here. The PST store is disposed where it is
