@@ -158,7 +158,7 @@ namespace QuadeRio
         private void btnLoad_Click(object sender, EventArgs e)
         {
             SetFormName();
-            bool blLoad = loadWizard();
+            loadWizard();
             backupWizard();
         }
         private bool loadWizard()
@@ -205,8 +205,7 @@ namespace QuadeRio
                 ddlSavingOption.Items.RemoveAt(4);
                 ddlSavingOption.Items.RemoveAt(4);
             }
-            string strTemp = strMailUserName;
-            lblMailBoxName.Text = strTemp;
+            lblMailBoxName.Text = strMailUserName;
             return true;
         }
         private string getOutLookMessageName(Aspose.Email.Mail.MailMessage msg, int _intMessageNumber)
@@ -356,18 +355,17 @@ namespace QuadeRio
                 SuccessMessage = SuccessMessage + " into your export location. " + txtOutLoc.Text.Trim();
 
                 OnFinishedMessage();
-                DialogResult message = TopMostMessageBox.Show(SuccessMessage, strMessageBoxCaption);
+                TopMostMessageBox.Show(SuccessMessage, strMessageBoxCaption);
                 // In demo mode a second message follows the success message.
                 if (blDemo)
                 {
                     SuccessMessage = "Thanks for trying the demo version of the Zoho mail backup wizard. Please purchase a valid license key to export the complete mailbox. ";
-                    DialogResult message1 = TopMostMessageBox.Show(SuccessMessage, strMessageBoxCaption);
+                    TopMostMessageBox.Show(SuccessMessage, strMessageBoxCaption);
                 }
             }
             catch (System.Exception e)
             {
-                DialogResult message;
-                message = MessageBox.Show(e.Message);
+                MessageBox.Show(e.Message);
                 OnFinishedMessage();
             }
         }
@@ -406,7 +404,7 @@ namespace QuadeRio
                 }
 
                 OnFinishedMessage();
-                DialogResult message = TopMostMessageBox.Show(SuccessMessage, strMessageBoxCaption);
+                TopMostMessageBox.Show(SuccessMessage, strMessageBoxCaption);
                 if (blDemo)
                 {
                     SuccessMessage = "Thanks for trying the demo version of the Zoho mail backup wizard. Please purchase a valid license key to export the complete mailbox. ";
@@ -415,14 +413,14 @@ namespace QuadeRio
                 if (System.IO.Directory.Exists(DestinationFilesPath))
                 {
 
-                    Process prc = System.Diagnostics.Process.Start("explorer.exe", DestinationFilesPath);
+                    System.Diagnostics.Process.Start("explorer.exe", DestinationFilesPath);
                 }
 
                 // A failure to start this process is ignored so that it cannot turn a finished
                 // export into an error message.
                 try
                 {
-                    Process process = System.Diagnostics.Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
+                    System.Diagnostics.Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
                 }
                 catch
                 {
@@ -435,8 +433,7 @@ namespace QuadeRio
                 {
                     outputPst.Dispose();
                 }
-                DialogResult message;
-                message = MessageBox.Show(e.Message);
+                MessageBox.Show(e.Message);
                 OnFinishedMessage();
             }
         }
