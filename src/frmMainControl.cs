@@ -331,7 +331,7 @@ namespace QuadeRio
             return strMessageName;
         }
         
-        private void CreateZFFFolder()
+        private void CreateExchangeFolder()
         {
             try
             {
@@ -479,7 +479,7 @@ namespace QuadeRio
             this.iEmailFileFormat = Array.IndexOf(this.strSavingOptions, this.ddlSavingOption.SelectedItem);
             ThreadStart[] exports = new ThreadStart[]
             {
-                this.CreateZFFFolder,
+                this.CreateExchangeFolder,
                 () => this.CreatePSTFileForMailbox(true),
                 () => this.btnMsgFolderCompletly_Click(sender, e),
                 () => this.btnEmlFolderCompletly_Click(sender, e),
