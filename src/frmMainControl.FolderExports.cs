@@ -26,11 +26,11 @@ namespace QuadeRio
                 // opened.
                 ReadFolderStructure(2, null, null, txtOutLoc.Text, "", "");
                 string strID = "";
-                // The summary starts with the prefix plus TopExtensions[2] when blXml is set,
-                // otherwise TopExtensions[0]. TopExtensions[8] and the trimmed path are appended
+                // The summary starts with the prefix plus SuffixMessageTexts[2] when blXml is set,
+                // otherwise SuffixMessageTexts[0]. SuffixMessageTexts[8] and the trimmed path are appended
                 // after it.
-                if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
-                strID += TopExtensions[8] + txtOutLoc.Text.Trim();
+                if (blXml) strID = PrefixMessageText + SuffixMessageTexts[2]; else strID = PrefixMessageText + SuffixMessageTexts[0];
+                strID += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
                 string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
@@ -39,7 +39,7 @@ namespace QuadeRio
                 // The demo notice always comes after the summary and is a separate modal box.
                 if (blDemo)
                 {
-                    strID = Help_box9;
+                    strID = DemoMessageText;
                     DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
                 }
                 if (Directory.Exists(strFolder))
@@ -74,8 +74,8 @@ namespace QuadeRio
             {
                 ReadFolderStructure(1, null, null, txtOutLoc.Text, "", "");
                 string strID = "";
-                if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
-                strID += TopExtensions[8] + txtOutLoc.Text.Trim();
+                if (blXml) strID = PrefixMessageText + SuffixMessageTexts[2]; else strID = PrefixMessageText + SuffixMessageTexts[0];
+                strID += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
                 string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
@@ -83,7 +83,7 @@ namespace QuadeRio
                 TopMostMessageBox.Show(strID, strMessageBoxCaption);
                 if (blDemo)
                 {
-                    strID = Help_box9;
+                    strID = DemoMessageText;
                     DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
                 }
                 if (Directory.Exists(strFolder))
@@ -113,8 +113,8 @@ namespace QuadeRio
             {
                 ReadFolderStructure(5, null, null, txtOutLoc.Text, "", "");
                 string strID = "";
-                if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
-                strID += TopExtensions[8] + txtOutLoc.Text.Trim();
+                if (blXml) strID = PrefixMessageText + SuffixMessageTexts[2]; else strID = PrefixMessageText + SuffixMessageTexts[0];
+                strID += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
                 string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
@@ -122,7 +122,7 @@ namespace QuadeRio
                 DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
                 if (blDemo)
                 {
-                    strID = Help_box9;
+                    strID = DemoMessageText;
                     DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
                 }
                 if (Directory.Exists(strFolder))
@@ -152,8 +152,8 @@ namespace QuadeRio
             {
                 ReadFolderStructure(6, null, null, txtOutLoc.Text, "", "");
                 string strID = "";
-                if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
-                strID += TopExtensions[8] + txtOutLoc.Text.Trim();
+                if (blXml) strID = PrefixMessageText + SuffixMessageTexts[2]; else strID = PrefixMessageText + SuffixMessageTexts[0];
+                strID += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
                 string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
@@ -161,7 +161,7 @@ namespace QuadeRio
                 DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
                 if (blDemo)
                 {
-                    strID = Help_box9;
+                    strID = DemoMessageText;
                     DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
                 }
                 // Explorer only runs if the folder exists. A failure to open the base folder is
@@ -226,8 +226,8 @@ namespace QuadeRio
                 catch { }
 
                 string strID = "";
-                if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
-                strID += TopExtensions[8] + txtOutLoc.Text.Trim();
+                if (blXml) strID = PrefixMessageText + SuffixMessageTexts[2]; else strID = PrefixMessageText + SuffixMessageTexts[0];
+                strID += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
                 string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
@@ -235,7 +235,7 @@ namespace QuadeRio
                 TopMostMessageBox.Show(strID, strMessageBoxCaption);
                 if (blDemo)
                 {
-                    strID = Help_box9;
+                    strID = DemoMessageText;
                     DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
                 }
                 if (Directory.Exists(strFolder))
@@ -296,8 +296,8 @@ namespace QuadeRio
                 catch { }
 
                 string strID = "";
-                if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
-                strID += TopExtensions[8] + txtOutLoc.Text.Trim();
+                if (blXml) strID = PrefixMessageText + SuffixMessageTexts[2]; else strID = PrefixMessageText + SuffixMessageTexts[0];
+                strID += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
                 string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
@@ -305,7 +305,7 @@ namespace QuadeRio
                 DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
                 if (blDemo)
                 {
-                    strID = Help_box9;
+                    strID = DemoMessageText;
                     DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
                 }
                 if (Directory.Exists(strFolder))
@@ -334,8 +334,8 @@ namespace QuadeRio
             {
                 ReadFolderStructure(4, null, null, txtOutLoc.Text, "", "");
                 string strID = "";
-                if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
-                strID += TopExtensions[8] + txtOutLoc.Text.Trim();
+                if (blXml) strID = PrefixMessageText + SuffixMessageTexts[2]; else strID = PrefixMessageText + SuffixMessageTexts[0];
+                strID += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
                 string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
@@ -343,7 +343,7 @@ namespace QuadeRio
                 TopMostMessageBox.Show(strID, strMessageBoxCaption);
                 if (blDemo)
                 {
-                    strID = Help_box9;
+                    strID = DemoMessageText;
                     DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
                 }
                 if (Directory.Exists(strFolder))
@@ -430,8 +430,8 @@ namespace QuadeRio
                 catch
                 { }
                 string strID = "";
-                if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
-                strID += TopExtensions[8] + txtOutLoc.Text.Trim();
+                if (blXml) strID = PrefixMessageText + SuffixMessageTexts[2]; else strID = PrefixMessageText + SuffixMessageTexts[0];
+                strID += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
                 string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
@@ -439,7 +439,7 @@ namespace QuadeRio
                 DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
                 if (blDemo)
                 {
-                    strID = Help_box9;
+                    strID = DemoMessageText;
                     DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
                 }
                 if (Directory.Exists(strFolder)) Process.Start("explorer.exe", strFolder); try { Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim())); }
@@ -462,8 +462,8 @@ namespace QuadeRio
             {
                 ReadFolderStructure(3, null, null, txtOutLoc.Text, "", "");
                 string strID = "";
-                if (blXml) strID = PrefixMessageText + TopExtensions[2]; else strID = PrefixMessageText + TopExtensions[0];
-                strID += TopExtensions[8] + txtOutLoc.Text.Trim();
+                if (blXml) strID = PrefixMessageText + SuffixMessageTexts[2]; else strID = PrefixMessageText + SuffixMessageTexts[0];
+                strID += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
                 string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
@@ -471,7 +471,7 @@ namespace QuadeRio
                 DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
                 if (blDemo)
                 {
-                    strID = Help_box9;
+                    strID = DemoMessageText;
                     DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
                 }
                 // Explorer only runs if the folder exists. A failure to open the base folder is

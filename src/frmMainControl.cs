@@ -59,8 +59,8 @@ namespace QuadeRio
         string SerialText = string.Empty;
         string strProgressText = string.Empty;
         string PrefixMessageText = "Your Mailbox has been successfully exported";
-        string[] TopExtensions = new string[] { " into your export location", string.Empty, " as XML into your export location", string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, ". Location: " };
-        string Help_box9 = "Thanks for trying the demo version of the Zoho mail backup wizard. Please purchase a valid license key to export the complete mailbox. ";
+        string[] SuffixMessageTexts = new string[] { " into your export location", string.Empty, " as XML into your export location", string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, ". Location: " };
+        string DemoMessageText = "Thanks for trying the demo version of the Zoho mail backup wizard. Please purchase a valid license key to export the complete mailbox. ";
         string WordNotAvailableMessage = "Microsoft Word is not available on this computer.";
         /// <summary>
         /// The saving options of ddlSavingOption in this order; iEmailFileFormat is an index into it.

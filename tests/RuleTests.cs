@@ -50,7 +50,7 @@ namespace QuadeRio.Tests
                 string destination = Ui.NewFolder();
                 List<string> boxes = Ui.Export(wizard, 3, destination, "Bulk");
                 Assert.Equal(25, Files(destination + "/Bulk").Length);
-                Assert.Equal(Ui.Get<string>(wizard, "Help_box9"), boxes.Last());
+                Assert.Equal(Ui.Get<string>(wizard, "DemoMessageText"), boxes.Last());
             }
         }
 
