@@ -25,34 +25,33 @@ namespace QuadeRio
                 // exception here goes to the outer catch, so no summary is shown and nothing is
                 // opened.
                 ReadFolderStructure(2, null, null, txtOutLoc.Text, "", "");
-                string strID = "";
+                string strSummary = "";
                 // The summary starts with the prefix plus SuffixMessageTexts[2] when blXml is set,
-                // otherwise SuffixMessageTexts[0]. SuffixMessageTexts[8] and the trimmed path are appended
-                // after it.
-                if (blXml) strID = PrefixMessageText + SuffixMessageTexts[2]; else strID = PrefixMessageText + SuffixMessageTexts[0];
-                strID += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
+                // otherwise SuffixMessageTexts[0]. SuffixMessageTexts[8] and the trimmed path are
+                // appended after it.
+                if (blXml) strSummary = PrefixMessageText + SuffixMessageTexts[2]; else strSummary = PrefixMessageText + SuffixMessageTexts[0];
+                strSummary += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
                 string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
                 CloseOpenFiles();
-                DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                TopMostMessageBox.Show(strSummary, strMessageBoxCaption);
                 // The demo notice always comes after the summary and is a separate modal box.
                 if (blDemo)
                 {
-                    strID = DemoMessageText;
-                    DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                    TopMostMessageBox.Show(DemoMessageText, strMessageBoxCaption);
                 }
                 if (Directory.Exists(strFolder))
                 {
                     // Explorer is started only for a folder that exists, so a missing output
                     // folder opens no window.
-                    Process p = Process.Start("explorer.exe", strFolder);
+                    Process.Start("explorer.exe", strFolder);
                 }
                 // This has its own empty catch, so a failure to open the base folder never reaches
                 // the outer error box.
                 try
                 {
-                    Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
+                    Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
                 }
                 catch { }
             }
@@ -61,7 +60,7 @@ namespace QuadeRio
             {
                 // The outer catch shows only the message text. Nothing after the failing step
                 // runs.
-                DialogResult myDialogResult = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -73,33 +72,32 @@ namespace QuadeRio
             try
             {
                 ReadFolderStructure(1, null, null, txtOutLoc.Text, "", "");
-                string strID = "";
-                if (blXml) strID = PrefixMessageText + SuffixMessageTexts[2]; else strID = PrefixMessageText + SuffixMessageTexts[0];
-                strID += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
+                string strSummary = "";
+                if (blXml) strSummary = PrefixMessageText + SuffixMessageTexts[2]; else strSummary = PrefixMessageText + SuffixMessageTexts[0];
+                strSummary += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
                 string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
                 CloseOpenFiles();
-                TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                TopMostMessageBox.Show(strSummary, strMessageBoxCaption);
                 if (blDemo)
                 {
-                    strID = DemoMessageText;
-                    DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                    TopMostMessageBox.Show(DemoMessageText, strMessageBoxCaption);
                 }
                 if (Directory.Exists(strFolder))
                 {
-                    Process p = Process.Start("explorer.exe", strFolder);
+                    Process.Start("explorer.exe", strFolder);
                 }
                 try
                 {
-                    Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
+                    Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
                 }
                 catch { }
             }
 
             catch (Exception ex)
             {
-                DialogResult myDialogResult = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -112,26 +110,25 @@ namespace QuadeRio
             try
             {
                 ReadFolderStructure(5, null, null, txtOutLoc.Text, "", "");
-                string strID = "";
-                if (blXml) strID = PrefixMessageText + SuffixMessageTexts[2]; else strID = PrefixMessageText + SuffixMessageTexts[0];
-                strID += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
+                string strSummary = "";
+                if (blXml) strSummary = PrefixMessageText + SuffixMessageTexts[2]; else strSummary = PrefixMessageText + SuffixMessageTexts[0];
+                strSummary += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
                 string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
                 CloseOpenFiles();
-                DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                TopMostMessageBox.Show(strSummary, strMessageBoxCaption);
                 if (blDemo)
                 {
-                    strID = DemoMessageText;
-                    DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                    TopMostMessageBox.Show(DemoMessageText, strMessageBoxCaption);
                 }
                 if (Directory.Exists(strFolder))
                 {
-                    Process p = Process.Start("explorer.exe", strFolder);
+                    Process.Start("explorer.exe", strFolder);
                 }
                 try
                 {
-                    Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
+                    Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
                 }
                 catch { }
             }
@@ -151,28 +148,27 @@ namespace QuadeRio
             try
             {
                 ReadFolderStructure(6, null, null, txtOutLoc.Text, "", "");
-                string strID = "";
-                if (blXml) strID = PrefixMessageText + SuffixMessageTexts[2]; else strID = PrefixMessageText + SuffixMessageTexts[0];
-                strID += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
+                string strSummary = "";
+                if (blXml) strSummary = PrefixMessageText + SuffixMessageTexts[2]; else strSummary = PrefixMessageText + SuffixMessageTexts[0];
+                strSummary += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
                 string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
                 CloseOpenFiles();
-                DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                TopMostMessageBox.Show(strSummary, strMessageBoxCaption);
                 if (blDemo)
                 {
-                    strID = DemoMessageText;
-                    DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                    TopMostMessageBox.Show(DemoMessageText, strMessageBoxCaption);
                 }
                 // Explorer only runs if the folder exists. A failure to open the base folder is
                 // swallowed.
-                if (Directory.Exists(strFolder)) Process.Start("explorer.exe", strFolder); try { Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim())); }
+                if (Directory.Exists(strFolder)) Process.Start("explorer.exe", strFolder); try { Process.Start(GetBaseFolder(txtOutLoc.Text.Trim())); }
                 catch { }
             }
 
             catch (Exception ex)
             {
-                DialogResult myDialogResult = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -194,7 +190,6 @@ namespace QuadeRio
                 catch { }
 
                 int IsAvailable;
-                string strMessage;
                 // A return value of 4 or an exception from InitWord stops the export.
                 try
                 {
@@ -202,8 +197,7 @@ namespace QuadeRio
                     //Check out availability of Microsoft Word.
                     if (IsAvailable == 4)
                     {
-                        strMessage = WordNotAvailableMessage;
-                        DialogResult myDialogResult = TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
+                        TopMostMessageBox.Show(WordNotAvailableMessage, strMessageBoxCaption);
                         // Returns before ReadFolderStructure, so no files, summary or Explorer
                         // window follow.
                         return;
@@ -225,33 +219,32 @@ namespace QuadeRio
                 }
                 catch { }
 
-                string strID = "";
-                if (blXml) strID = PrefixMessageText + SuffixMessageTexts[2]; else strID = PrefixMessageText + SuffixMessageTexts[0];
-                strID += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
+                string strSummary = "";
+                if (blXml) strSummary = PrefixMessageText + SuffixMessageTexts[2]; else strSummary = PrefixMessageText + SuffixMessageTexts[0];
+                strSummary += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
                 string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
                 CloseOpenFiles();
-                TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                TopMostMessageBox.Show(strSummary, strMessageBoxCaption);
                 if (blDemo)
                 {
-                    strID = DemoMessageText;
-                    DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                    TopMostMessageBox.Show(DemoMessageText, strMessageBoxCaption);
                 }
                 if (Directory.Exists(strFolder))
                 {
-                    Process p = Process.Start("explorer.exe", strFolder);
+                    Process.Start("explorer.exe", strFolder);
                 }
                 try
                 {
-                    Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
+                    Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
                 }
                 catch { }
             }
 
             catch (Exception ex)
             {
-                DialogResult myDialogResult = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -270,15 +263,13 @@ namespace QuadeRio
                 catch { }
 
                 int IsAvailable;
-                string strMessage;
                 try
                 {
                     IsAvailable = objUseOffice.InitWord();
                     //Check out availability of Microsoft Word.
                     if (IsAvailable == 4)
                     {
-                        strMessage = WordNotAvailableMessage;
-                        DialogResult myWordDialogResult = TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
+                        TopMostMessageBox.Show(WordNotAvailableMessage, strMessageBoxCaption);
                         return;
                     }
                 }
@@ -295,33 +286,32 @@ namespace QuadeRio
                 }
                 catch { }
 
-                string strID = "";
-                if (blXml) strID = PrefixMessageText + SuffixMessageTexts[2]; else strID = PrefixMessageText + SuffixMessageTexts[0];
-                strID += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
+                string strSummary = "";
+                if (blXml) strSummary = PrefixMessageText + SuffixMessageTexts[2]; else strSummary = PrefixMessageText + SuffixMessageTexts[0];
+                strSummary += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
                 string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
                 CloseOpenFiles();
-                DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                TopMostMessageBox.Show(strSummary, strMessageBoxCaption);
                 if (blDemo)
                 {
-                    strID = DemoMessageText;
-                    DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                    TopMostMessageBox.Show(DemoMessageText, strMessageBoxCaption);
                 }
                 if (Directory.Exists(strFolder))
                 {
-                    Process p = Process.Start("explorer.exe", strFolder);
+                    Process.Start("explorer.exe", strFolder);
                 }
                 try
                 {
-                    Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
+                    Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
                 }
                 catch { }
             }
 
             catch (Exception ex)
             {
-                DialogResult myDialogResult = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -333,33 +323,32 @@ namespace QuadeRio
             try
             {
                 ReadFolderStructure(4, null, null, txtOutLoc.Text, "", "");
-                string strID = "";
-                if (blXml) strID = PrefixMessageText + SuffixMessageTexts[2]; else strID = PrefixMessageText + SuffixMessageTexts[0];
-                strID += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
+                string strSummary = "";
+                if (blXml) strSummary = PrefixMessageText + SuffixMessageTexts[2]; else strSummary = PrefixMessageText + SuffixMessageTexts[0];
+                strSummary += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
                 string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
                 CloseOpenFiles();
-                TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                TopMostMessageBox.Show(strSummary, strMessageBoxCaption);
                 if (blDemo)
                 {
-                    strID = DemoMessageText;
-                    DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                    TopMostMessageBox.Show(DemoMessageText, strMessageBoxCaption);
                 }
                 if (Directory.Exists(strFolder))
                 {
-                    Process p = Process.Start("explorer.exe", strFolder);
+                    Process.Start("explorer.exe", strFolder);
                 }
                 try
                 {
-                    Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
+                    Process.Start(GetBaseFolder(txtOutLoc.Text.Trim()));
                 }
                 catch { }
             }
 
             catch (Exception ex)
             {
-                DialogResult myDialogResult = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -429,20 +418,19 @@ namespace QuadeRio
                 }
                 catch
                 { }
-                string strID = "";
-                if (blXml) strID = PrefixMessageText + SuffixMessageTexts[2]; else strID = PrefixMessageText + SuffixMessageTexts[0];
-                strID += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
+                string strSummary = "";
+                if (blXml) strSummary = PrefixMessageText + SuffixMessageTexts[2]; else strSummary = PrefixMessageText + SuffixMessageTexts[0];
+                strSummary += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
                 string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
                 CloseOpenFiles();
-                DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                TopMostMessageBox.Show(strSummary, strMessageBoxCaption);
                 if (blDemo)
                 {
-                    strID = DemoMessageText;
-                    DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                    TopMostMessageBox.Show(DemoMessageText, strMessageBoxCaption);
                 }
-                if (Directory.Exists(strFolder)) Process.Start("explorer.exe", strFolder); try { Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim())); }
+                if (Directory.Exists(strFolder)) Process.Start("explorer.exe", strFolder); try { Process.Start(GetBaseFolder(txtOutLoc.Text.Trim())); }
                 catch { }
             }
 
@@ -461,28 +449,27 @@ namespace QuadeRio
             try
             {
                 ReadFolderStructure(3, null, null, txtOutLoc.Text, "", "");
-                string strID = "";
-                if (blXml) strID = PrefixMessageText + SuffixMessageTexts[2]; else strID = PrefixMessageText + SuffixMessageTexts[0];
-                strID += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
+                string strSummary = "";
+                if (blXml) strSummary = PrefixMessageText + SuffixMessageTexts[2]; else strSummary = PrefixMessageText + SuffixMessageTexts[0];
+                strSummary += SuffixMessageTexts[8] + txtOutLoc.Text.Trim();
                 string strFolder = txtOutLoc.Text;
 
                 //close folder and file to avoid error(Being used by another process)
                 CloseOpenFiles();
-                DialogResult myDialogResult = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                TopMostMessageBox.Show(strSummary, strMessageBoxCaption);
                 if (blDemo)
                 {
-                    strID = DemoMessageText;
-                    DialogResult myDialogResult2 = TopMostMessageBox.Show(strID, strMessageBoxCaption);
+                    TopMostMessageBox.Show(DemoMessageText, strMessageBoxCaption);
                 }
                 // Explorer only runs if the folder exists. A failure to open the base folder is
                 // swallowed.
-                if (Directory.Exists(strFolder)) Process.Start("explorer.exe", strFolder); try { Process p = Process.Start(GetBaseFolder(txtOutLoc.Text.Trim())); }
+                if (Directory.Exists(strFolder)) Process.Start("explorer.exe", strFolder); try { Process.Start(GetBaseFolder(txtOutLoc.Text.Trim())); }
                 catch { }
             }
 
             catch (Exception ex)
             {
-                DialogResult myDialogResult = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
