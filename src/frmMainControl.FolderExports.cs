@@ -369,14 +369,14 @@ namespace QuadeRio
                     // For example, "C:\Out\Mail" gives staging "C:\Out\Mail_FILES", parent
                     // "C:\Out" and name "Mail_FILES".
                     string tarFolder = txtOutLoc.Text + "_FILES";
-                    string tarFolder_back = txtOutLoc.Text + "_FILES";
+                    string tarFolder_parent = txtOutLoc.Text + "_FILES";
                     string tarFolder_name = string.Empty;
-                    // With no backslash, tarFolder_back keeps the full string and tarFolder_name
+                    // With no backslash, tarFolder_parent keeps the full string and tarFolder_name
                     // stays empty.
                     int index = tarFolder.LastIndexOf('\\');
                     if (index != -1)
                     {
-                        tarFolder_back = tarFolder_back.Substring(0, index);
+                        tarFolder_parent = tarFolder_parent.Substring(0, index);
                         tarFolder_name = tarFolder.Substring(index + 1);
                     }
                     // SetFilesCount(-1) before packing and SetFilesCount(-2) after a successful
@@ -404,7 +404,7 @@ namespace QuadeRio
                             INIT_FilesCount = 0;
                             // For example, parent "C:\Out" and name "Mail_FILES" give
                             // "C:\Out\Mail_FILES.tar.gz".
-                            string tarFolderPath = tarFolder_back + "\\" + tarFolder_name + ".tar.gz";
+                            string tarFolderPath = tarFolder_parent + "\\" + tarFolder_name + ".tar.gz";
                             success = myTar.WriteTarGz(tarFolderPath);
                             // The staging folder is deleted recursively only after the archive was
                             // written, so a failed write keeps the exported files.
