@@ -50,7 +50,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
             catch
             {
                 string messageBoxText = StringTable.Get(9655);
-                System.Windows.Forms.DialogResult dialogResult1 = TopMostMessageBox.Show(messageBoxText, this.strMessageBoxCaption);
+                TopMostMessageBox.Show(messageBoxText, this.strMessageBoxCaption);
                 return;
             }
             // The incoming root folder and base path are kept here, and each selected folder
@@ -498,7 +498,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                 if (!Directory.Exists(folderPath + @"\" + folderName))
                                 {
                                     folderPath = folderPath + @"\" + folderName;
-                                    DirectoryInfo di = Directory.CreateDirectory(folderPath);
+                                    Directory.CreateDirectory(folderPath);
                                 }
                                 else
                                 {
@@ -597,8 +597,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                             if (File.Exists(path))
                                             {
                                                 path = string.Empty;
-                                                string[] strArray4 = new string[] { folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(9929) };
-                                                path = string.Concat(strArray4);
+                                                path = string.Concat(folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(9929));
                                             }
                                             // The probe shows whether the chosen name can be
                                             // created in this directory. Whether the file exists
@@ -642,8 +641,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 if (File.Exists(path))
                                                 {
                                                     path = string.Empty;
-                                                    string[] strArray5 = new string[] { folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(9938) };
-                                                    path = string.Concat(strArray5);
+                                                    path = string.Concat(folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(9938));
                                                 }
                                                 try
                                                 {
@@ -682,8 +680,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                     if (File.Exists(path))
                                                     {
                                                         path = string.Empty;
-                                                        string[] strArray6 = new string[] { folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(9956) };
-                                                        path = string.Concat(strArray6);
+                                                        path = string.Concat(folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(9956));
                                                     }
                                                     try
                                                     {
@@ -858,8 +855,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                             if (File.Exists(path))
                                             {
                                                 path = string.Empty;
-                                                string[] strArray9 = new string[] { folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(10366) };
-                                                path = string.Concat(strArray9);
+                                                path = string.Concat(folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(10366));
                                             }
                                             try
                                             {
@@ -1035,8 +1031,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 if (File.Exists(str33))
                                                 {
                                                     str33 = string.Empty;
-                                                    string[] strArray10 = new string[] { folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(10378) };
-                                                    str33 = string.Concat(strArray10);
+                                                    str33 = string.Concat(folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(10378));
                                                 }
                                                 try
                                                 {
@@ -1255,14 +1250,13 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                         string attachmentDirPath = folderPath + StringTable.Get(10407);
                                                         if (!Directory.Exists(attachmentDirPath))
                                                         {
-                                                            DirectoryInfo info6 = Directory.CreateDirectory(attachmentDirPath);
+                                                            Directory.CreateDirectory(attachmentDirPath);
                                                         }
                                                         name = AttachmentFileName(name);
                                                         string attachmentFileInfo = attachmentDirPath + @"\" + name;
                                                         if (File.Exists(attachmentFileInfo))
                                                         {
-                                                            string str27 = MailCount.ToString() + "_" + name;
-                                                            name = str27;
+                                                            name = MailCount.ToString() + "_" + name;
                                                             attachmentFileInfo = attachmentDirPath + @"\" + name;
                                                         }
                                                         if (name.Length > 0)
@@ -1376,8 +1370,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 if (File.Exists(path))
                                                 {
                                                     path = string.Empty;
-                                                    string[] strArray14 = new string[] { folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(10430) };
-                                                    path = string.Concat(strArray14);
+                                                    path = string.Concat(folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(10430));
                                                 }
                                                 try
                                                 {
@@ -1459,8 +1452,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                         string attachmentFileInfo = attachmentDirPath + @"\" + name;
                                                         if (File.Exists(attachmentFileInfo))
                                                         {
-                                                            string str33 = MailCount.ToString() + "_" + name;
-                                                            name = str33;
+                                                            name = MailCount.ToString() + "_" + name;
                                                             attachmentFileInfo = attachmentDirPath + @"\" + name;
                                                         }
                                                         if (name.Length > 0)
@@ -1573,8 +1565,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 if (File.Exists(path))
                                                 {
                                                     path = string.Empty;
-                                                    string[] strArray13 = new string[] { folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(10439) };
-                                                    path = string.Concat(strArray13);
+                                                    path = string.Concat(folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(10439));
                                                 }
                                                 try
                                                 {
@@ -1653,8 +1644,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                         string attachmentFileInfo = attachmentDirPath + @"\" + name;
                                                         if (File.Exists(attachmentFileInfo))
                                                         {
-                                                            string str34 = MailCount.ToString() + "_" + name;
-                                                            name = str34;
+                                                            name = MailCount.ToString() + "_" + name;
                                                             attachmentFileInfo = attachmentDirPath + @"\" + name;
                                                         }
                                                         if (name.Length > 0)
@@ -1765,8 +1755,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 if (File.Exists(path))
                                                 {
                                                     path = string.Empty;
-                                                    string[] strArray12 = new string[] { folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(10448) };
-                                                    path = string.Concat(strArray12);
+                                                    path = string.Concat(folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(10448));
                                                 }
                                                 try
                                                 {
@@ -1807,8 +1796,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                             if (File.Exists(path))
                                             {
                                                 path = string.Empty;
-                                                string[] strArray15 = new string[] { folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(10366) };
-                                                path = string.Concat(strArray15);
+                                                path = string.Concat(folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(10366));
                                             }
                                             try
                                             {
