@@ -77,7 +77,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                         folderPath = DefaultPath;
                         // The incoming strCurrentFolder is replaced by each selected path.
                         strCurrentFolder = path;
-                        string str7 = strCurrentFolder;
+                        string strProgress = strCurrentFolder;
                         // Every "(...)" group is removed from the progress text, so "Inbox (12)"
                         // becomes "Inbox ". A "(" with no ")" after it ends the loop and stays in
                         // the text.
@@ -85,15 +85,15 @@ public partial class frmMainControl : System.Windows.Forms.Form
                         {
                             while (true)
                             {
-                                int startIndex = str7.IndexOf('(', 0);
+                                int startIndex = strProgress.IndexOf('(', 0);
                                 if (startIndex == -1)
                                 {
                                     break;
                                 }
-                                int index = str7.IndexOf(')', startIndex);
+                                int index = strProgress.IndexOf(')', startIndex);
                                 if (index != -1)
                                 {
-                                    str7 = str7.Remove(startIndex, (index - startIndex) + 1);
+                                    strProgress = strProgress.Remove(startIndex, (index - startIndex) + 1);
                                 }
                                 else
                                 {
@@ -106,12 +106,12 @@ public partial class frmMainControl : System.Windows.Forms.Form
                         }
                         // Long text keeps only its last 40 characters, behind a fixed prefix. A
                         // 55-character path loses its first 15.
-                        if (str7.Length > 40)
+                        if (strProgress.Length > 40)
                         {
-                            str7 = str7.Remove(0, str7.Length - 40);
-                            str7 = StringTable.Get(9766) + str7;
+                            strProgress = strProgress.Remove(0, strProgress.Length - 40);
+                            strProgress = StringTable.Get(9766) + strProgress;
                         }
-                        this.ProgressText = str7;
+                        this.ProgressText = strProgress;
                         // Type 0 fills the personal folder file with one subfolder per
                         // backslash-separated segment, each cut at its last marker. A segment
                         // without a marker makes Substring throw; the throw is caught and the
@@ -278,8 +278,8 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                 catch
                                 {
                                 }
-                                FolderInfo info4 = folderInfo_Write.GetSubFolder(path, true);
-                                if (info4 == null)
+                                FolderInfo lastSubFolder = folderInfo_Write.GetSubFolder(path, true);
+                                if (lastSubFolder == null)
                                 {
                                     if (path.ToLower().EndsWith(StringTable.Get(2263)))
                                     {
@@ -394,7 +394,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                 }
                                 else
                                 {
-                                    folderInfo_Write = info4;
+                                    folderInfo_Write = lastSubFolder;
                                 }
                                 break;
                             }
@@ -408,10 +408,10 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                 // The folder name starts 12 characters after the point where the
                                 // StringTable 9892 text begins. Without that text, the whole
                                 // current folder string is used.
-                                int num6 = strCurrentFolder.LastIndexOf(StringTable.Get(9892));
-                                if (num6 != -1)
+                                int markerIndex = strCurrentFolder.LastIndexOf(StringTable.Get(9892));
+                                if (markerIndex != -1)
                                 {
-                                    strFolderName = strCurrentFolder.Substring(num6 + 12);
+                                    strFolderName = strCurrentFolder.Substring(markerIndex + 12);
                                 }
                                 else
                                 {
@@ -465,24 +465,24 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                 int index = path.IndexOf('\\');
                                 if (index != -1)
                                 {
-                                    string str9 = path.Substring(0, index);
+                                    string subFolderName = path.Substring(0, index);
                                     try
                                     {
-                                        str9 = str9.Substring(0, str9.LastIndexOf(StringTable.Get(2979)));
+                                        subFolderName = subFolderName.Substring(0, subFolderName.LastIndexOf(StringTable.Get(2979)));
                                     }
                                     catch
                                     {
                                     }
                                     // Whether or not the directory already exists, folderPath
                                     // moves down one level.
-                                    if (!Directory.Exists(folderPath + @"\" + str9))
+                                    if (!Directory.Exists(folderPath + @"\" + subFolderName))
                                     {
-                                        folderPath = folderPath + @"\" + str9;
+                                        folderPath = folderPath + @"\" + subFolderName;
                                         Directory.CreateDirectory(folderPath);
                                     }
                                     else
                                     {
-                                        folderPath = folderPath + @"\" + str9;
+                                        folderPath = folderPath + @"\" + subFolderName;
                                     }
                                     path = path.Remove(0, index + 1);
                                     continue;
@@ -668,11 +668,11 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 // Temporary MSG copy, named from folderPath, a fixed
                                                 // piece and MailCount. It is reloaded so the HTML is
                                                 // produced from the saved file.
-                                                string str15 = folderPath + StringTable.Get(9947) + MailCount.ToString() + StringTable.Get(9929);
-                                                MailObject.Save(str15, SaveOptions.DefaultMsgUnicode);
+                                                string strTempMsgFile = folderPath + StringTable.Get(9947) + MailCount.ToString() + StringTable.Get(9929);
+                                                MailObject.Save(strTempMsgFile, SaveOptions.DefaultMsgUnicode);
                                                 try
                                                 {
-                                                    MailMessage MailToConvert = MailMessage.Load(str15);
+                                                    MailMessage MailToConvert = MailMessage.Load(strTempMsgFile);
                                                     string strFileName = string.Empty;
                                                     string path = string.Empty;
                                                     strFileName = this.getOutLookMessageName(MailObject, MailCount);
@@ -704,9 +704,9 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                     MailToConvert.Save(strhtmlFile, SaveOptions.DefaultHtml);
                                                     // The temporary MSG is deleted once the HTML has
                                                     // been written.
-                                                    if (File.Exists(str15))
+                                                    if (File.Exists(strTempMsgFile))
                                                     {
-                                                        File.Delete(str15);
+                                                        File.Delete(strTempMsgFile);
                                                     }
                                                     // The saved HTML is read back so the header block
                                                     // can be placed in front of it.
@@ -752,10 +752,10 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                         }
                                                     }
                                                     string strHTML = string.Empty;
-                                                    string str21 = string.Empty;
+                                                    string strPageHead = string.Empty;
                                                     try
                                                     {
-                                                        str21 = StringTable.Get(9970);
+                                                        strPageHead = StringTable.Get(9970);
                                                     }
                                                     catch
                                                     {
@@ -769,7 +769,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                     // still built. CC and Bcc appear only when they hold
                                                     // at least one address; the other fields appear when
                                                     // their text is not empty.
-                                                    strHTML = StringTable.Get(9981) + str21 + StringTable.Get(10125);
+                                                    strHTML = StringTable.Get(9981) + strPageHead + StringTable.Get(10125);
                                                     try
                                                     {
                                                         if (MailToConvert.Date.ToString().Length > 0)
@@ -895,18 +895,18 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                             // through a temporary MSG file and then an HTML file.
                                             // Both are named from folderPath, a fixed piece and
                                             // MailCount, and both are deleted along the way.
-                                            string str19 = folderPath + StringTable.Get(9947) + MailCount.ToString() + StringTable.Get(9929);
-                                            MailObject.Save(str19, SaveOptions.DefaultMsgUnicode);
+                                            string strTempMsgFile = folderPath + StringTable.Get(9947) + MailCount.ToString() + StringTable.Get(9929);
+                                            MailObject.Save(strTempMsgFile, SaveOptions.DefaultMsgUnicode);
                                             try
                                             {
-                                                MailMessage MailToConvert = MailMessage.Load(str19);
-                                                string str20 = folderPath + StringTable.Get(9947) + MailCount.ToString() + StringTable.Get(9956);
-                                                MailToConvert.Save(str20, SaveOptions.DefaultHtml);
-                                                if (File.Exists(str19))
+                                                MailMessage MailToConvert = MailMessage.Load(strTempMsgFile);
+                                                string strTempHtmlFile = folderPath + StringTable.Get(9947) + MailCount.ToString() + StringTable.Get(9956);
+                                                MailToConvert.Save(strTempHtmlFile, SaveOptions.DefaultHtml);
+                                                if (File.Exists(strTempMsgFile))
                                                 {
-                                                    File.Delete(str19);
+                                                    File.Delete(strTempMsgFile);
                                                 }
-                                                byte[] mailBytes = File.ReadAllBytes(str20);
+                                                byte[] mailBytes = File.ReadAllBytes(strTempHtmlFile);
                                                 MapiMessage sentMessage = MapiMessage.FromMailMessage(MailToConvert);
                                                 string strAttachments = string.Empty;
                                                 IEnumerator<MapiAttachment> enumerator3 = sentMessage.Attachments.GetEnumerator();
@@ -943,17 +943,17 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                     }
                                                 }
                                                 string strHTML = string.Empty;
-                                                string str32 = string.Empty;
+                                                string strPageHead = string.Empty;
                                                 try
                                                 {
-                                                    str32 = StringTable.Get(9970);
+                                                    strPageHead = StringTable.Get(9970);
                                                 }
                                                 catch
                                                 {
                                                 }
                                                 // Same header block and body layout as in the type 3
                                                 // HTML page.
-                                                strHTML = StringTable.Get(9981) + str32 + StringTable.Get(10125);
+                                                strHTML = StringTable.Get(9981) + strPageHead + StringTable.Get(10125);
                                                 try
                                                 {
                                                     if (MailToConvert.Date.ToString().Length > 0)
@@ -1021,37 +1021,37 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 strHTML = strHTML + StringTable.Get(10332);
                                                 strHTML = strHTML + Encoding.UTF8.GetString(mailBytes);
                                                 strHTML = strHTML + StringTable.Get(10337);
-                                                File.WriteAllBytes(str20, Encoding.UTF8.GetBytes(strHTML));
+                                                File.WriteAllBytes(strTempHtmlFile, Encoding.UTF8.GetBytes(strHTML));
                                                 string strFileName = string.Empty;
-                                                string str33 = string.Empty;
+                                                string path = string.Empty;
                                                 strFileName = this.getOutLookMessageName(MailToConvert, MailCount);
                                                 // The final PDF name follows the same clash and
                                                 // probe rules as type 1.
-                                                str33 = folderPath + @"\" + strFileName + StringTable.Get(10378);
-                                                if (File.Exists(str33))
+                                                path = folderPath + @"\" + strFileName + StringTable.Get(10378);
+                                                if (File.Exists(path))
                                                 {
-                                                    str33 = string.Empty;
-                                                    str33 = string.Concat(folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(10378));
+                                                    path = string.Empty;
+                                                    path = string.Concat(folderPath, @"\", strFileName, "_", MailCount.ToString(), StringTable.Get(10378));
                                                 }
                                                 try
                                                 {
-                                                    using (FileStream testStream = File.Create(str33))
+                                                    using (FileStream testStream = File.Create(path))
                                                     {
-                                                        File.Create(str33).Close();
+                                                        File.Create(path).Close();
                                                     }
                                                 }
                                                 catch
                                                 {
                                                 }
-                                                if (File.Exists(str33))
+                                                if (File.Exists(path))
                                                 {
-                                                    File.Delete(str33);
+                                                    File.Delete(path);
                                                 }
                                                 else
                                                 {
-                                                    str33 = folderPath + @"\" + MailCount.ToString() + StringTable.Get(10378);
+                                                    path = folderPath + @"\" + MailCount.ToString() + StringTable.Get(10378);
                                                 }
-                                                string str35 = str33;
+                                                string renderedPdfFile = path;
                                                 // With attachments, the HTML is rendered to a fixed
                                                 // intermediate name in this folder, and the stamped
                                                 // copy later becomes the final file. Without
@@ -1061,7 +1061,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 // before the next one starts.
                                                 if (sentMessage.Attachments.Count > 0)
                                                 {
-                                                    str35 = folderPath + @"\" + StringTable.Get(10387) + StringTable.Get(10378);
+                                                    renderedPdfFile = folderPath + @"\" + StringTable.Get(10387) + StringTable.Get(10378);
                                                 }
                                                 HtmlToPdfConverter pdfConverter = new HtmlToPdfConverter();
                                                 try
@@ -1069,12 +1069,12 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                     // A conversion failure is swallowed here. The file
                                                     // check below decides whether a second attempt is
                                                     // made.
-                                                    pdfConverter.GeneratePdfFromFile(str20, null, str35);
+                                                    pdfConverter.GeneratePdfFromFile(strTempHtmlFile, null, renderedPdfFile);
                                                 }
                                                 catch
                                                 {
                                                 }
-                                                if (!File.Exists(str35))
+                                                if (!File.Exists(renderedPdfFile))
                                                 {
                                                     // Second attempt: the HTML is copied into the system
                                                     // temp directory under a fixed name, rendered there,
@@ -1088,16 +1088,16 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                     string tempPdfFile = Path.GetTempPath();
                                                     tempPdfFile = tempPdfFile + StringTable.Get(10387) + StringTable.Get(10378);
                                                     tempHtmlFile = tempHtmlFile + StringTable.Get(10387) + StringTable.Get(9956);
-                                                    if (File.Exists(str20))
+                                                    if (File.Exists(strTempHtmlFile))
                                                     {
                                                         // The copy is made only when the wrapped HTML
                                                         // exists.
-                                                        File.Copy(str20, tempHtmlFile, true);
+                                                        File.Copy(strTempHtmlFile, tempHtmlFile, true);
                                                     }
                                                     pdfConverter.GeneratePdfFromFile(tempHtmlFile, null, tempPdfFile);
                                                     if (File.Exists(tempPdfFile))
                                                     {
-                                                        File.Copy(tempPdfFile, str35, true);
+                                                        File.Copy(tempPdfFile, renderedPdfFile, true);
                                                     }
                                                     File.Delete(tempHtmlFile);
                                                     File.Delete(tempPdfFile);
@@ -1108,7 +1108,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 // attachments. In that case the copy is deleted at
                                                 // the end. If no PDF exists at this point, opening
                                                 // it throws and the message gets no PDF.
-                                                iTextSharp.text.pdf.PdfReader objPDFReader = new PdfReader(str35);
+                                                iTextSharp.text.pdf.PdfReader objPDFReader = new PdfReader(renderedPdfFile);
                                                 FileStream stream = new FileStream(strAttachmentFilePath, FileMode.Create);
                                                 PdfStamper stamper = new PdfStamper(objPDFReader, stream);
                                                 PdfWriter writer = stamper.Writer;
@@ -1175,14 +1175,14 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 // removed.
                                                 if (File.Exists(strAttachmentFilePath) && (sentMessage.Attachments.Count > 0))
                                                 {
-                                                    if (File.Exists(str35))
+                                                    if (File.Exists(renderedPdfFile))
                                                     {
-                                                        File.Delete(str35);
+                                                        File.Delete(renderedPdfFile);
                                                     }
                                                     // The final name was probed and deleted above, so
                                                     // this copy, which does not overwrite, normally
                                                     // finds no file at that name.
-                                                    File.Copy(strAttachmentFilePath, str33);
+                                                    File.Copy(strAttachmentFilePath, path);
                                                     File.Delete(strAttachmentFilePath);
                                                 }
                                                 else if (File.Exists(strAttachmentFilePath))
@@ -1191,9 +1191,9 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 }
                                                 // The wrapped HTML is removed once the PDF step is
                                                 // over.
-                                                if (File.Exists(str20))
+                                                if (File.Exists(strTempHtmlFile))
                                                 {
-                                                    File.Delete(str20);
+                                                    File.Delete(strTempHtmlFile);
                                                 }
                                             }
                                             catch
@@ -1205,20 +1205,20 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                             // Temporary EML, then HTML, as for types 7 and 8. Only
                                             // the last step differs: PDF through MailPrinter here,
                                             // DOC or text through the converter there.
-                                            string str23 = folderPath + StringTable.Get(9947) + MailCount.ToString() + StringTable.Get(10366);
-                                            MailObject.Save(str23, SaveOptions.DefaultEml);
+                                            string strTempEmlFile = folderPath + StringTable.Get(9947) + MailCount.ToString() + StringTable.Get(10366);
+                                            MailObject.Save(strTempEmlFile, SaveOptions.DefaultEml);
                                             try
                                             {
-                                                MailMessage MailToConvert = MailMessage.Load(str23);
-                                                string str24 = folderPath + StringTable.Get(9947) + MailCount.ToString() + StringTable.Get(9956);
-                                                MailToConvert.Save(str24, SaveOptions.DefaultHtml);
+                                                MailMessage MailToConvert = MailMessage.Load(strTempEmlFile);
+                                                string strTempHtmlFile = folderPath + StringTable.Get(9947) + MailCount.ToString() + StringTable.Get(9956);
+                                                MailToConvert.Save(strTempHtmlFile, SaveOptions.DefaultHtml);
                                                 // The temporary EML is deleted once the HTML has
                                                 // been written.
-                                                if (File.Exists(str23))
+                                                if (File.Exists(strTempEmlFile))
                                                 {
-                                                    File.Delete(str23);
+                                                    File.Delete(strTempEmlFile);
                                                 }
-                                                byte[] mailBytes = File.ReadAllBytes(str24);
+                                                byte[] mailBytes = File.ReadAllBytes(strTempHtmlFile);
                                                 MapiMessage sentMessage = MapiMessage.FromMailMessage(MailToConvert);
                                                 string strAttachments = string.Empty;
                                                 IEnumerator<MapiAttachment> enumerator6 = sentMessage.Attachments.GetEnumerator();
@@ -1253,15 +1253,15 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                             Directory.CreateDirectory(attachmentDirPath);
                                                         }
                                                         name = AttachmentFileName(name);
-                                                        string attachmentFileInfo = attachmentDirPath + @"\" + name;
-                                                        if (File.Exists(attachmentFileInfo))
+                                                        string attachmentFilePath = attachmentDirPath + @"\" + name;
+                                                        if (File.Exists(attachmentFilePath))
                                                         {
                                                             name = MailCount.ToString() + "_" + name;
-                                                            attachmentFileInfo = attachmentDirPath + @"\" + name;
+                                                            attachmentFilePath = attachmentDirPath + @"\" + name;
                                                         }
                                                         if (name.Length > 0)
                                                         {
-                                                            item.Save(attachmentFileInfo);
+                                                            item.Save(attachmentFilePath);
                                                             strAttachments = strAttachments + name;
                                                             strAttachments = strAttachments + "; ";
                                                         }
@@ -1275,15 +1275,15 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                     }
                                                 }
                                                 string strHTML = string.Empty;
-                                                string str28 = string.Empty;
+                                                string strPageHead = string.Empty;
                                                 try
                                                 {
-                                                    str28 = StringTable.Get(9970);
+                                                    strPageHead = StringTable.Get(9970);
                                                 }
                                                 catch
                                                 {
                                                 }
-                                                strHTML = StringTable.Get(9981) + str28 + StringTable.Get(10125);
+                                                strHTML = StringTable.Get(9981) + strPageHead + StringTable.Get(10125);
                                                 try
                                                 {
                                                     if (MailToConvert.Date.ToString().Length > 0)
@@ -1361,7 +1361,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 // with its header block and attachment list,
                                                 // replaces the message body here.
                                                 MailToConvert.HtmlBody = strHTML;
-                                                File.WriteAllBytes(str24, Encoding.UTF8.GetBytes(strHTML));
+                                                File.WriteAllBytes(strTempHtmlFile, Encoding.UTF8.GetBytes(strHTML));
                                                 string strFileName = string.Empty;
                                                 string path = string.Empty;
                                                 strFileName = this.getOutLookMessageName(MailToConvert, MailCount);
@@ -1395,9 +1395,9 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 // The PDF is printed to path, and the working HTML
                                                 // file is deleted afterwards.
                                                 printer.Print(MailToConvert, path, PrintFormat.PDF);
-                                                if (File.Exists(str24))
+                                                if (File.Exists(strTempHtmlFile))
                                                 {
-                                                    File.Delete(str24);
+                                                    File.Delete(strTempHtmlFile);
                                                 }
                                             }
                                             catch
@@ -1409,18 +1409,18 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                             // Word output: same temporary EML and HTML route as
                                             // type 6, and attachments go to the same side
                                             // directory.
-                                            string str28 = folderPath + StringTable.Get(9947) + MailCount.ToString() + StringTable.Get(10366);
-                                            MailObject.Save(str28, SaveOptions.DefaultEml);
+                                            string strTempEmlFile = folderPath + StringTable.Get(9947) + MailCount.ToString() + StringTable.Get(10366);
+                                            MailObject.Save(strTempEmlFile, SaveOptions.DefaultEml);
                                             try
                                             {
-                                                MailMessage MailToConvert = MailMessage.Load(str28);
-                                                string str29 = folderPath + StringTable.Get(9947) + MailCount.ToString() + StringTable.Get(9956);
-                                                MailToConvert.Save(str29, SaveOptions.DefaultHtml);
-                                                if (File.Exists(str28))
+                                                MailMessage MailToConvert = MailMessage.Load(strTempEmlFile);
+                                                string strTempHtmlFile = folderPath + StringTable.Get(9947) + MailCount.ToString() + StringTable.Get(9956);
+                                                MailToConvert.Save(strTempHtmlFile, SaveOptions.DefaultHtml);
+                                                if (File.Exists(strTempEmlFile))
                                                 {
-                                                    File.Delete(str28);
+                                                    File.Delete(strTempEmlFile);
                                                 }
-                                                byte[] buffer2 = File.ReadAllBytes(str29);
+                                                byte[] mailBytes = File.ReadAllBytes(strTempHtmlFile);
                                                 MapiMessage sentMessage = MapiMessage.FromMailMessage(MailToConvert);
                                                 string strAttachments = string.Empty;
                                                 IEnumerator<MapiAttachment> enumerator8 = sentMessage.Attachments.GetEnumerator();
@@ -1449,15 +1449,15 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                             Directory.CreateDirectory(attachmentDirPath);
                                                         }
                                                         name = AttachmentFileName(name);
-                                                        string attachmentFileInfo = attachmentDirPath + @"\" + name;
-                                                        if (File.Exists(attachmentFileInfo))
+                                                        string attachmentFilePath = attachmentDirPath + @"\" + name;
+                                                        if (File.Exists(attachmentFilePath))
                                                         {
                                                             name = MailCount.ToString() + "_" + name;
-                                                            attachmentFileInfo = attachmentDirPath + @"\" + name;
+                                                            attachmentFilePath = attachmentDirPath + @"\" + name;
                                                         }
                                                         if (name.Length > 0)
                                                         {
-                                                            item.Save(attachmentFileInfo);
+                                                            item.Save(attachmentFilePath);
                                                             strAttachments = strAttachments + name;
                                                             strAttachments = strAttachments + "; ";
                                                         }
@@ -1471,15 +1471,15 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                     }
                                                 }
                                                 string strHTML = string.Empty;
-                                                string str32 = string.Empty;
+                                                string strPageHead = string.Empty;
                                                 try
                                                 {
-                                                    str32 = StringTable.Get(9970);
+                                                    strPageHead = StringTable.Get(9970);
                                                 }
                                                 catch
                                                 {
                                                 }
-                                                strHTML = StringTable.Get(9981) + str32 + StringTable.Get(10125);
+                                                strHTML = StringTable.Get(9981) + strPageHead + StringTable.Get(10125);
                                                 try
                                                 {
                                                     if (MailToConvert.Date.ToString().Length > 0)
@@ -1551,12 +1551,12 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 {
                                                 }
                                                 strHTML = strHTML + StringTable.Get(10332);
-                                                strHTML = strHTML + Encoding.UTF8.GetString(buffer2);
+                                                strHTML = strHTML + Encoding.UTF8.GetString(mailBytes);
                                                 strHTML = strHTML + StringTable.Get(10337);
                                                 // The converter below reads the HTML file written
                                                 // next, not this property.
                                                 MailToConvert.HtmlBody = strHTML;
-                                                File.WriteAllBytes(str29, Encoding.UTF8.GetBytes(strHTML));
+                                                File.WriteAllBytes(strTempHtmlFile, Encoding.UTF8.GetBytes(strHTML));
                                                 string strFileName = string.Empty;
                                                 string path = string.Empty;
                                                 strFileName = this.getOutLookMessageName(MailToConvert, MailCount);
@@ -1587,10 +1587,10 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 }
                                                 // The wrapped HTML file is converted to DOC and then
                                                 // deleted.
-                                                objUseOffice.ConvertFile(str29, path, UseOffice.eDirection.HTML_to_DOC);
-                                                if (File.Exists(str29))
+                                                objUseOffice.ConvertFile(strTempHtmlFile, path, UseOffice.eDirection.HTML_to_DOC);
+                                                if (File.Exists(strTempHtmlFile))
                                                 {
-                                                    File.Delete(str29);
+                                                    File.Delete(strTempHtmlFile);
                                                 }
                                             }
                                             catch
@@ -1601,18 +1601,18 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                         {
                                             // Text output: same route as type 7, with a plain-text
                                             // conversion at the end.
-                                            string str29 = folderPath + StringTable.Get(9947) + MailCount.ToString() + StringTable.Get(10366);
-                                            MailObject.Save(str29, SaveOptions.DefaultEml);
+                                            string strTempEmlFile = folderPath + StringTable.Get(9947) + MailCount.ToString() + StringTable.Get(10366);
+                                            MailObject.Save(strTempEmlFile, SaveOptions.DefaultEml);
                                             try
                                             {
-                                                MailMessage MailToConvert = MailMessage.Load(str29);
-                                                string str30 = folderPath + StringTable.Get(9947) + MailCount.ToString() + StringTable.Get(9956);
-                                                MailToConvert.Save(str30, SaveOptions.DefaultHtml);
-                                                if (File.Exists(str29))
+                                                MailMessage MailToConvert = MailMessage.Load(strTempEmlFile);
+                                                string strTempHtmlFile = folderPath + StringTable.Get(9947) + MailCount.ToString() + StringTable.Get(9956);
+                                                MailToConvert.Save(strTempHtmlFile, SaveOptions.DefaultHtml);
+                                                if (File.Exists(strTempEmlFile))
                                                 {
-                                                    File.Delete(str29);
+                                                    File.Delete(strTempEmlFile);
                                                 }
-                                                byte[] buffer3 = File.ReadAllBytes(str30);
+                                                byte[] mailBytes = File.ReadAllBytes(strTempHtmlFile);
                                                 MapiMessage sentMessage = MapiMessage.FromMailMessage(MailToConvert);
                                                 string strAttachments = string.Empty;
                                                 IEnumerator<MapiAttachment> enumerator10 = sentMessage.Attachments.GetEnumerator();
@@ -1641,15 +1641,15 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                             Directory.CreateDirectory(attachmentDirPath);
                                                         }
                                                         name = AttachmentFileName(name);
-                                                        string attachmentFileInfo = attachmentDirPath + @"\" + name;
-                                                        if (File.Exists(attachmentFileInfo))
+                                                        string attachmentFilePath = attachmentDirPath + @"\" + name;
+                                                        if (File.Exists(attachmentFilePath))
                                                         {
                                                             name = MailCount.ToString() + "_" + name;
-                                                            attachmentFileInfo = attachmentDirPath + @"\" + name;
+                                                            attachmentFilePath = attachmentDirPath + @"\" + name;
                                                         }
                                                         if (name.Length > 0)
                                                         {
-                                                            item.Save(attachmentFileInfo);
+                                                            item.Save(attachmentFilePath);
                                                             strAttachments = strAttachments + name;
                                                             strAttachments = strAttachments + "; ";
                                                         }
@@ -1663,15 +1663,15 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                     }
                                                 }
                                                 string strHTML = string.Empty;
-                                                string str33 = string.Empty;
+                                                string strPageHead = string.Empty;
                                                 try
                                                 {
-                                                    str33 = StringTable.Get(9970);
+                                                    strPageHead = StringTable.Get(9970);
                                                 }
                                                 catch
                                                 {
                                                 }
-                                                strHTML = StringTable.Get(9981) + str33 + StringTable.Get(10125);
+                                                strHTML = StringTable.Get(9981) + strPageHead + StringTable.Get(10125);
                                                 try
                                                 {
                                                     if (MailToConvert.Date.ToString().Length > 0)
@@ -1743,10 +1743,10 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 {
                                                 }
                                                 strHTML = strHTML + StringTable.Get(10332);
-                                                strHTML = strHTML + Encoding.UTF8.GetString(buffer3);
+                                                strHTML = strHTML + Encoding.UTF8.GetString(mailBytes);
                                                 strHTML = strHTML + StringTable.Get(10337);
                                                 MailToConvert.HtmlBody = strHTML;
-                                                File.WriteAllBytes(str30, Encoding.UTF8.GetBytes(strHTML));
+                                                File.WriteAllBytes(strTempHtmlFile, Encoding.UTF8.GetBytes(strHTML));
                                                 string strFileName = string.Empty;
                                                 string path = string.Empty;
                                                 strFileName = this.getOutLookMessageName(MailToConvert, MailCount);
@@ -1775,10 +1775,10 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                                 {
                                                     path = folderPath + @"\" + MailCount.ToString() + StringTable.Get(10448);
                                                 }
-                                                objUseOffice.ConvertFile(str30, path, UseOffice.eDirection.HTML_to_TEXT);
-                                                if (File.Exists(str30))
+                                                objUseOffice.ConvertFile(strTempHtmlFile, path, UseOffice.eDirection.HTML_to_TEXT);
+                                                if (File.Exists(strTempHtmlFile))
                                                 {
-                                                    File.Delete(str30);
+                                                    File.Delete(strTempHtmlFile);
                                                 }
                                             }
                                             catch
@@ -1894,16 +1894,16 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                     // one that failed. Example: a failure on the 7th message
                                     // (MailCount 7) skips pages 0 to 6 and resumes at page 7, the
                                     // 8th message. Later pages come from this listing's NextPage.
-                                    int intj = 1;
-                                    int intFolderCount = 0;
-                                    PageList = client.ListMessagesByPage(intj);
+                                    int intPageSize = 1;
+                                    int intPagesSkipped = 0;
+                                    PageList = client.ListMessagesByPage(intPageSize);
                                     while (true)
                                     {
                                         // blImapError is cleared, and the one-message page taken
                                         // as the new collection, when the skip count reaches
                                         // MailCount, the last page included. If the pages run out
                                         // first, the flag stays set.
-                                        if (intFolderCount >= MailCount)
+                                        if (intPagesSkipped >= MailCount)
                                         {
                                             blImapError = false;
                                             MailCollection = PageList.Items;
@@ -1913,7 +1913,7 @@ public partial class frmMainControl : System.Windows.Forms.Form
                                         {
                                             break;
                                         }
-                                        intFolderCount++;
+                                        intPagesSkipped++;
                                         PageList = client.ListMessagesByPage(PageList.NextPage);
                                     }
                                     // No message follows the failed one, so the folder is done.
