@@ -95,7 +95,7 @@ namespace QuadeRio
                 {
                     dlgStringForLblVisibility method = new dlgStringForLblVisibility(this.ConductingLabelVisibilityChange);
                     object[] args = new object[] { Total };
-                    object obj3 = this.Invoke(method, args);
+                    this.Invoke(method, args);
                 }
                 else
                 {
@@ -111,7 +111,7 @@ namespace QuadeRio
                 {
                     dlgStringForLblVisibility method = new dlgStringForLblVisibility(this.ConductingLabelVisibilityChange);
                     object[] args = new object[] { Total };
-                    object obj3 = this.Invoke(method, args);
+                    this.Invoke(method, args);
                 }
                 else if (Total == 0)
                 {
@@ -148,7 +148,7 @@ namespace QuadeRio
                 if (this.lbl_Conducting.InvokeRequired)
                 {
                     dlgForLblVisibility method = new dlgForLblVisibility(this.DelegateForLblVisibilityChange);
-                    object obj2 = this.Invoke(method, new object[0]);
+                    this.Invoke(method, new object[0]);
                 }
                 else
                 {
@@ -174,15 +174,15 @@ namespace QuadeRio
                 {
                     string text = new MyReSource().getResourcesString(0x11b);
                     MessageBoxButtons buttons = MessageBoxButtons.OK;
-                    DialogResult result = MessageBox.Show(text, strMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+                    MessageBox.Show(text, strMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
                     this.txt_UserName.Focus();
                 }
                 else if (this.txt_Password.Text == string.Empty)
                 {
                     string text = new MyReSource().getResourcesString(0x13a);
                     MessageBoxButtons buttons = MessageBoxButtons.OK;
-                    DialogResult result = MessageBox.Show(text, strMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
-                    bool flag = this.txt_Password.Focus();
+                    MessageBox.Show(text, strMessageBoxCaption, buttons, MessageBoxIcon.Exclamation);
+                    this.txt_Password.Focus();
                 }
                 else
                 {
@@ -264,7 +264,7 @@ namespace QuadeRio
                     this.client = new ImapClient(ConfigurationManager.AppSettings["ImapServer"], 0x3e1, this.strMailUserName, this.strMailPassword);
                     this.client.Timeout = 0x2710;
                     this.client.ConnectionTimeout = 0x2710;
-                    ImapFolderInfo folderInfo = this.client.GetFolderInfo("Inbox");
+                    this.client.GetFolderInfo("Inbox");
                     this.client.Dispose();
                     this.DelegateForLblVisibilityChange();
                     this.ConductingLabelVisibilityChange(1);
