@@ -25,7 +25,7 @@ namespace QuadeRio
         public string strMailPassword = string.Empty;
         public bool blSuccessAuth;
         private ImapClient client;
-        private delegate void dlgStringForLblVisibility(int Total);
+        private delegate void dlgIntForLblVisibility(int iState);
         private delegate void dlgForLblVisibility();
         private Thread PasswordThread;
         private Button btn_Done;
@@ -83,18 +83,18 @@ namespace QuadeRio
         }
 
         /// <summary>
-        /// Total selects the state: 0 means checking, 1 means success and closes the form, -1 means
+        /// iState selects the state: 0 means checking, 1 means success and closes the form, -1 means
         /// failure. Other values only show the label. Calls from the worker thread are marshalled
         /// with Invoke, which blocks until the UI thread has run them.
         /// </summary>
-        private void ConductingLabelVisibilityChange(int Total)
+        private void ConductingLabelVisibilityChange(int iState)
         {
             try
             {
                 if (this.lbl_Conducting.InvokeRequired)
                 {
-                    dlgStringForLblVisibility method = new dlgStringForLblVisibility(this.ConductingLabelVisibilityChange);
-                    object[] args = new object[] { Total };
+                    dlgIntForLblVisibility method = new dlgIntForLblVisibility(this.ConductingLabelVisibilityChange);
+                    object[] args = new object[] { iState };
                     this.Invoke(method, args);
                 }
                 else
@@ -109,16 +109,16 @@ namespace QuadeRio
             {
                 if (this.lbl_Conducting.InvokeRequired)
                 {
-                    dlgStringForLblVisibility method = new dlgStringForLblVisibility(this.ConductingLabelVisibilityChange);
-                    object[] args = new object[] { Total };
+                    dlgIntForLblVisibility method = new dlgIntForLblVisibility(this.ConductingLabelVisibilityChange);
+                    object[] args = new object[] { iState };
                     this.Invoke(method, args);
                 }
-                else if (Total == 0)
+                else if (iState == 0)
                 {
                     this.lbl_Conducting.Visible = true;
                     this.lbl_Conducting.Text = new MyReSource().getResourcesString(0x60);
                 }
-                else if (Total == 1)
+                else if (iState == 1)
                 {
                     // Both flags must be set before Close so the caller sees success and
                     // FormClosing does not prompt.
@@ -127,7 +127,7 @@ namespace QuadeRio
                     this.blMsg = true;
                     base.Close();
                 }
-                else if (Total == -1)
+                else if (iState == -1)
                 {
                     this.lbl_Conducting.Visible = true;
                     this.lbl_Conducting.Text = new MyReSource().getResourcesString(0xc2);
